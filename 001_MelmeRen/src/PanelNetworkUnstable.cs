@@ -1,0 +1,9 @@
+using UnityEngine;
+using BowlingClient.ChangeLocal;
+	
+/// <summary>
+/// Popup with no behaviour of its own beyond UIPopupPanel.
+/// </summary>
+public class PanelNetworkUnstable : UIPopupPanel
+{
+}

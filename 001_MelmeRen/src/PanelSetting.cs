@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Settings popup container.
+/// </summary>
+public class PanelSetting : UIPopupPanel{
+	
+}

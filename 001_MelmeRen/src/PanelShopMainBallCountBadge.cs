@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class PanelShopMainBallCountBadge : MonoBehaviourObject
+{
+	public UILabel labelCount;
+
+
+	// interface
+
+	public void PlayCount()
+	{
+		int count = ShopManager.Instance.GetPossibleBallBuyCount();
+		// The badge is hidden when nothing can be bought; the label is still set.
+		this.SetActive( 0 < count );
+		labelCount.text	= count.ToString();
+	}
+}
