@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using CommonDefine;
+using static CommonDefine;
 
 public class AccountRewardManager
 {

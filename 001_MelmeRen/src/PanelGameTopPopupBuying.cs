@@ -1,5 +1,5 @@
 using UnityEngine;
-using CommonDefine.Message;
+using static CommonDefine.Message;
 using MelmeRen;
 
 /// <summary>

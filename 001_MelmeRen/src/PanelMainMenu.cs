@@ -1,6 +1,6 @@
 using UnityEngine;
-using CommonDefine.Message;
-using CommonDefine;
+using static CommonDefine.Message;
+using static CommonDefine;
 
 /// <summary>
 /// Main menu: game mode buttons, Facebook login and like buttons, friend pictures and the tutorial

@@ -1,5 +1,5 @@
 using UnityEngine;
-using CommonDefine;
+using static CommonDefine;
 
 /// <summary>
 /// Login button content, rebuilt every time it is enabled, showing the reward type and amount for a

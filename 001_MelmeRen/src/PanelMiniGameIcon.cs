@@ -1,5 +1,5 @@
 using UnityEngine;
-using CommonDefine;
+using static CommonDefine;
 
 /// <summary>
 /// Mini-game icon plus a play-with-friends entry, which is hidden while already in a friends game.

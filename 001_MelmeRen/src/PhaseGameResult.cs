@@ -1,3 +1,4 @@
+using UnityEngine;
 /// <summary>
 /// Result screen after a match: shows the outcome, then waits for the lane state or the player's
 /// choice to pick the next phase.

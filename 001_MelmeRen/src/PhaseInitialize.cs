@@ -1,3 +1,4 @@
+using UnityEngine;
 public class PhaseInitialize : PhaseBase
 {
 	private bool	m_isFirstUpdate	= true;

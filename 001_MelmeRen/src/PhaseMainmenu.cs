@@ -1,3 +1,4 @@
+using UnityEngine;
 /// <summary>
 /// Main menu phase; the view can be set from other phases through the static SetState and
 /// SetNoticeMove.

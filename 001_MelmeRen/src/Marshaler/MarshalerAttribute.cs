@@ -1,0 +1,11 @@
+using System;
+
+namespace Marshaler
+{
+    /// <summary>
+    /// Marks a type the server protocol carries.
+    /// </summary>
+    public class MarshalerAttribute : Attribute
+    {
+    }
+}

@@ -1,0 +1,96 @@
+// The host's part (Unity's player is not here): loads the first scene and runs frames.
+using System;
+using System.Diagnostics;
+using System.Reflection;
+using System.Threading;
+using StandIn.Server;
+using UnityEngine;
+
+namespace StandIn.Player
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string web = null, start = "PhaseManager";
+            for (int i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--web" && i + 1 < args.Length) web = args[++i];
+                else start = args[i];
+            }
+            Type startType = Assembly.Load("MelmeRen").GetType(start);
+            if (startType == null)
+            {
+                Console.Error.WriteLine("usage: Player [--web URL] [ComponentTypeName]  (no type '" + start + "' in the game)");
+                return 1;
+            }
+            ServerHost host = web == null ? ServerHost.Start() : null;
+            // The game's first web address.
+            Environment.SetEnvironmentVariable("MELMEREN_WEB_URL", web ?? host.WebUrl);
+            SceneStandIn.Load(startType);
+            try { Run(); }
+            finally { host?.Stop(); }
+            return 0;
+        }
+
+        static void Frames(int n, bool realTime)
+        {
+            var clock = Stopwatch.StartNew();
+            for (int i = 0; i < n && !SceneStandIn.QuitRequested; i++)
+            {
+                SceneStandIn.RunFrame();
+                int ahead = (int)((i + 1) * SceneStandIn.FrameTime * 1000 - clock.ElapsedMilliseconds);
+                if (realTime && ahead > 0) Thread.Sleep(ahead);
+            }
+        }
+
+        static void Run()
+        {
+            string line;
+            while (!SceneStandIn.QuitRequested && (line = Console.ReadLine()) != null)
+            {
+                string[] w = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+                if (w.Length == 0) continue;
+                switch (w[0])
+                {
+                    case "frames": Frames(int.Parse(w[1]), false); break;
+                    case "wait": Frames((int)Math.Round(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture) / SceneStandIn.FrameTime), true); break;
+                    case "click":
+                        // As NGUI's camera does for a touch: press, release, click.
+                        if (Target(w) is GameObject b) { b.SendMessage("OnPress", true); b.SendMessage("OnPress", false); b.SendMessage("OnClick"); }
+                        break;
+                    case "type":
+                        if (Target(w) is GameObject f) f.SendMessage("OnInputText", w.Length > 2 ? w[2] : "");
+                        break;
+                    case "drag": Drag(float.Parse(w[1]), float.Parse(w[2])); break;
+                    case "key":
+                        if (w.Length > 1 && w[1] == "back") { Input.PressKey(KeyCode.Escape); Frames(1, false); }
+                        break;
+                    case "screen": Console.Write(SceneStandIn.ScreenText()); Console.WriteLine("--"); break;
+                    case "quit": return;
+                    default: Console.WriteLine("unknown command: " + line); break;
+                }
+            }
+        }
+
+        static GameObject Target(string[] w)
+        {
+            GameObject go = w.Length > 1 ? GameObject.Find(w[1]) : null;
+            if (go == null) Console.WriteLine("no active object: " + (w.Length > 1 ? w[1] : ""));
+            return go;
+        }
+
+        // A swipe: the touch goes down low in the middle of the screen, moves by (dx, dy) pixels over 10 frames, and lifts.
+        static void Drag(float dx, float dy)
+        {
+            var from = new Vector3(Screen.width / 2f, Screen.height / 4f, 0);
+            for (int i = 0; i <= 10; i++)
+            {
+                Input.SetTouch(from + new Vector3(dx, dy, 0) * (i / 10f), true);
+                Frames(1, false);
+            }
+            Input.SetTouch(from + new Vector3(dx, dy, 0), false);
+            Frames(1, false);
+        }
+    }
+}

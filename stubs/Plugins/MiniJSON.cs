@@ -1,0 +1,62 @@
+// Replacement for MiniJSON (MiniJSON.Json): hands on to System.Text.Json. Objects come back as Dictionary<string, object>, arrays as List<object>, whole numbers as long, other numbers as double.
+using System.Collections.Generic;
+using System.Text.Json;
+
+namespace MiniJSON
+{
+    public static class Json
+    {
+        // Returns null when the text is not JSON, as the callers test for.
+        public static object Deserialize(string json)
+        {
+            if (json == null)
+                return null;
+            try
+            {
+                using (JsonDocument doc = JsonDocument.Parse(json))
+                {
+                    return ToObject(doc.RootElement);
+                }
+            }
+            catch (JsonException)
+            {
+                return null;
+            }
+        }
+
+        public static string Serialize(object obj)
+        {
+            return JsonSerializer.Serialize(obj);
+        }
+
+        static object ToObject(JsonElement e)
+        {
+            switch (e.ValueKind)
+            {
+                case JsonValueKind.Object:
+                    Dictionary<string, object> dict = new Dictionary<string, object>();
+                    foreach (JsonProperty p in e.EnumerateObject())
+                        dict[p.Name] = ToObject(p.Value);
+                    return dict;
+                case JsonValueKind.Array:
+                    List<object> list = new List<object>();
+                    foreach (JsonElement item in e.EnumerateArray())
+                        list.Add(ToObject(item));
+                    return list;
+                case JsonValueKind.String:
+                    return e.GetString();
+                case JsonValueKind.Number:
+                    long l;
+                    if (e.TryGetInt64(out l))
+                        return l;
+                    return e.GetDouble();
+                case JsonValueKind.True:
+                    return true;
+                case JsonValueKind.False:
+                    return false;
+                default:
+                    return null;
+            }
+        }
+    }
+}
