@@ -187,7 +187,7 @@ public class PanelStageSelectStageSingleSlot : PanelStageSelectStageSlotBase
 		long stageScore = RankManager.Instance.GetSingleStageScore(myInfo, m_stageInfo.rankingStageType);
 		labelMyScore.text = Localization.instance.Get("StageSelect_SingleMyScore", stageScore);
 
-        List<RankingRewardInfo> rewardInfos = RankManager.Instance.TopRewardInfos(MelmeRen.RankingType.Single);
+        RankingRewardInfo[] rewardInfos = RankManager.Instance.TopRewardInfos(MelmeRen.RankingType.Single);
         // The first entry is shown as the top reward, so the list must not be empty.
         RankingRewardInfo rewardInfo = rewardInfos[0];
         spriteRewardChip.SetActive(rewardInfo.rewardType == MelmeRen.RewardType.Chip);

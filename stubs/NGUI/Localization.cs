@@ -55,7 +55,9 @@ public class Localization : MonoBehaviour
     {
         mLanguage = language;
         mTexts.Clear();
+        // A language that ships no file shows the English texts.
         TextAsset asset = Resources.Load("Localization/" + language) as TextAsset;
+        if (asset == null) asset = Resources.Load("Localization/English") as TextAsset;
         if (asset == null) return;
 
         // A "\n" in a value is a line break; lines without '=' and "//" comments are skipped.

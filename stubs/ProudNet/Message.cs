@@ -88,11 +88,19 @@ namespace Nettention.Proud
 
         public ByteArray Data { get { return new ByteArray(stream.ToArray()); } }
 
+        public void Write(bool value) { writer.Write(value); }
+        public void Write(byte value) { writer.Write(value); }
         public void Write(int value) { writer.Write(value); }
+        public void Write(long value) { writer.Write(value); }
+        public void Write(float value) { writer.Write(value); }
         public void Write(HostID value) { writer.Write((int)value); }
-        public void Write(string value) { writer.Write(value); }
+        public void Write(string value) { writer.Write(value ?? ""); }
 
+        public void Read(out bool value) { value = reader.ReadBoolean(); }
+        public void Read(out byte value) { value = reader.ReadByte(); }
         public void Read(out int value) { value = reader.ReadInt32(); }
+        public void Read(out long value) { value = reader.ReadInt64(); }
+        public void Read(out float value) { value = reader.ReadSingle(); }
         public void Read(ref HostID value) { value = (HostID)reader.ReadInt32(); }
         public void Read(out string value) { value = reader.ReadString(); }
     }

@@ -9,6 +9,10 @@ namespace Nettention.Proud
 {
     public class NetServer : NetCore
     {
+        public delegate void ClientLeaveDelegate(HostID clientID);
+        /// <summary>Raised (under the server's lock) when a client's connection ends, unless CloseConnection ended it.</summary>
+        public ClientLeaveDelegate ClientLeaveHandler;
+
         readonly Dictionary<HostID, Link> links = new Dictionary<HostID, Link>();
         TcpListener listener;
         int lastHostID = (int)HostID.HostID_Server;
@@ -45,6 +49,11 @@ namespace Nettention.Proud
             }
         }
 
+        public bool IsConnected(HostID clientID)
+        {
+            lock (this) { return links.ContainsKey(clientID); }
+        }
+
         public bool SendUserMessage(HostID[] remotes, RmiContext rmiContext, byte[] payload)
         {
             return Send(remotes, Link.User, payload);
@@ -77,7 +86,7 @@ namespace Nettention.Proud
                         Link link = links[id] = new Link(tcp);
                         link.Send(Link.Welcome, BitConverter.GetBytes((int)id));
                         link.Start((kind, payload) => { lock (this) { Dispatch(id, kind, payload); } },
-                            () => { lock (this) { links.Remove(id); } });
+                            () => { lock (this) { if (links.Remove(id) && ClientLeaveHandler != null) { ClientLeaveHandler(id); } } });
                     }
                 }
             }

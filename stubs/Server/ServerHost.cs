@@ -3,19 +3,22 @@ namespace StandIn.Server
 {
     public class ServerHost
     {
-        /// <summary>null until the web server exists.</summary>
-        public string WebUrl { get; private set; }
+        /// <summary>The game's first web address (MELMEREN_WEB_URL).</summary>
+        public string WebUrl { get { return Web.Url; } }
         public int GamePort { get { return Game.Port; } }
         public GameServer Game { get; private set; }
+        public WebServer Web { get; private set; }
 
         /// <summary>A port of 0 means a free one.</summary>
         public static ServerHost Start(int webPort = 0, int gamePort = 0)
         {
-            return new ServerHost { Game = new GameServer(gamePort) };
+            GameServer game = new GameServer(gamePort);
+            return new ServerHost { Game = game, Web = new WebServer(webPort, "127.0.0.1", game.Port) };
         }
 
         public void Stop()
         {
+            Web.Stop();
             Game.Stop();
         }
     }

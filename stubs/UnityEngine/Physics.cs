@@ -22,6 +22,7 @@ namespace UnityEngine
     {
         [SerializeField] bool m_Enabled = true;
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+        public bool isTrigger;
         internal Vector3 center { get { return transform.position; } }
         internal float radius { get { Vector3 s = transform.localScale; return 0.5f * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z))); } }
         internal Rigidbody body { get { return go.components.OfType<Rigidbody>().FirstOrDefault(); } }
@@ -84,6 +85,7 @@ namespace UnityEngine
                     if (overlap <= 0) continue;
                     now.Add((a, c));
                     if (!touching.Contains((a, c))) enters.Add((a, c));
+                    if (a.isTrigger || c.isTrigger) continue;
                     Vector3 n = d.sqrMagnitude > 1e-8f ? d.normalized : Vector3.up;
                     float ia = movesA ? 1f / ra.mass : 0, ic = movesC ? 1f / rc.mass : 0;
                     Vector3 va = ra != null ? ra.velocity : Vector3.zero, vc = rc != null ? rc.velocity : Vector3.zero;
@@ -101,6 +103,7 @@ namespace UnityEngine
             touching.UnionWith(now);
             foreach ((Collider a, Collider c) in enters)
             {
+                if (a.isTrigger || c.isTrigger) { a.SendMessage("OnTriggerEnter", c); c.SendMessage("OnTriggerEnter", a); continue; }
                 a.SendMessage("OnCollisionEnter", new Collision { collider = c });
                 c.SendMessage("OnCollisionEnter", new Collision { collider = a });
             }
@@ -147,9 +150,16 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 p) { return new Ray(transform.position, transform.rotation * View(p)); }
     }
 
+    // Silent: a looping clip plays from Play until Stop; a one-shot has no length.
     public class AudioSource : Behaviour
     {
-        public bool isPlaying { get { return false; } }
+        bool m_playing;
+        public AudioClip clip;
+        public bool loop;
+        public float volume = 1f;
+        public void Play() { m_playing = loop; }
+        public void Stop() { m_playing = false; }
+        public bool isPlaying { get { return m_playing; } }
     }
 
     public class ParticleSystem : Component

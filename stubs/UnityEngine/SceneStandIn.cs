@@ -84,30 +84,74 @@ namespace UnityEngine
             {
                 Type ft = f.FieldType;
                 object v = f.GetValue(c);
-                if (ft.IsArray) { if (v == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
+                if (ft.IsArray)
+                {
+                    if (v != null && ((Array)v).Length > 0) continue;
+                    int n = ArraySize(c.GetType(), f.Name);
+                    Array a = Array.CreateInstance(ft.GetElementType(), n);
+                    for (int i = 0; i < n; i++) a.SetValue(Element(c, f.Name + "[" + i + "]", ft.GetElementType(), chain), i);
+                    f.SetValue(c, a);
+                    continue;
+                }
                 if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { if (v == null) f.SetValue(c, Activator.CreateInstance(ft)); continue; }
                 if (ft == typeof(string)) { if (v == null) f.SetValue(c, ""); continue; }
                 if ((v as Object) != null) continue;
-                if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
-                if (ft != typeof(GameObject) && ft != typeof(Transform))
+                object w = Child(c, f.Name, ft, chain);
+                if (w != null) f.SetValue(c, w);
+            }
+        }
+
+        // A GameObject/Transform/Component field's value: a child named after the field, or the type up the chain.
+        static object Child(Component c, string name, Type ft, List<Component> chain)
+        {
+            if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) return null;
+            if (ft != typeof(GameObject) && ft != typeof(Transform))
+            {
+                Component up = chain.LastOrDefault(x => ft.IsInstanceOfType(x));
+                if (up != null) return up;
+                if (!CanAdd(ft)) return null;
+            }
+            var child = new GameObject(name, false) { standIn = true };
+            child.transform.parent = c.transform;
+            if (ft == typeof(GameObject)) return child;
+            if (ft == typeof(Transform)) return child.transform;
+            Component nc = child.AddComponent(ft);
+            chain.Add(nc);
+            Wire(nc, chain);
+            chain.RemoveAt(chain.Count - 1);
+            return nc;
+        }
+
+        // An element of an array the scene data sizes: objects as a field would get, placeholders for art, defaults.
+        static object Element(Component c, string name, Type et, List<Component> chain)
+        {
+            if (et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et)) return Child(c, name, et, chain);
+            if (typeof(Object).IsAssignableFrom(et) && !et.IsAbstract) { var o = (Object)Activator.CreateInstance(et); o.name = name; return o; }
+            return et.IsValueType ? Activator.CreateInstance(et) : et == typeof(string) ? "" : null;
+        }
+
+        // Resources/Scene/ArraySizes.txt: "Type.field = N" lines, the element counts a scene holds in its arrays.
+        static Dictionary<string, int> arraySizes;
+
+        static int ArraySize(Type t, string field)
+        {
+            if (arraySizes == null)
+            {
+                arraySizes = new Dictionary<string, int>();
+                var asset = Resources.Load("Scene/ArraySizes") as TextAsset;
+                foreach (string line in (asset != null ? asset.text : "").Split('\n'))
                 {
-                    Component up = chain.LastOrDefault(x => ft.IsInstanceOfType(x));
-                    if (up != null) { f.SetValue(c, up); continue; }
-                    if (!CanAdd(ft)) continue;
-                }
-                var child = new GameObject(f.Name, false) { standIn = true };
-                child.transform.parent = c.transform;
-                if (ft == typeof(GameObject)) f.SetValue(c, child);
-                else if (ft == typeof(Transform)) f.SetValue(c, child.transform);
-                else
-                {
-                    Component nc = child.AddComponent(ft);
-                    f.SetValue(c, nc);
-                    chain.Add(nc);
-                    Wire(nc, chain);
-                    chain.RemoveAt(chain.Count - 1);
+                    string[] kv = line.Split('=');
+                    int n;
+                    if (kv.Length == 2 && int.TryParse(kv[1].Trim(), out n)) arraySizes[kv[0].Trim()] = n;
                 }
             }
+            for (; t != null; t = t.BaseType)
+            {
+                int n;
+                if (arraySizes.TryGetValue(t.Name + "." + field, out n)) return n;
+            }
+            return 0;
         }
 
         // Instantiate: a deep copy of the tree; references inside it point at the copies.

@@ -18,6 +18,7 @@ namespace UnityEngine
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         static readonly List<Task> pending = new List<Task>();
         readonly Task task;
+        readonly string url;
         byte[] m_bytes;
         string m_error;
         bool bundle;
@@ -26,6 +27,7 @@ namespace UnityEngine
 
         public WWW(string url, WWWForm form)
         {
+            this.url = url;
             task = Fetch(url, form);
             lock (pending) pending.Add(task);
         }
@@ -46,8 +48,9 @@ namespace UnityEngine
         public bool isDone { get { return task.IsCompleted; } }
         public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get { return isDone ? m_error : null; } }
-        byte[] bytes { get { return isDone && m_bytes != null ? m_bytes : new byte[0]; } }
+        public byte[] bytes { get { return isDone && m_bytes != null ? m_bytes : new byte[0]; } }
         public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
+        public Texture2D texture { get { return isDone && m_error == null ? new Texture2D { name = System.IO.Path.GetFileName(url) } : null; } }
         public AssetBundle assetBundle { get { return bundle && isDone && m_error == null ? new AssetBundle() : null; } }
 
         // The host's frame waits for requests in flight, so a request made in one frame is done by the next.
