@@ -4,7 +4,6 @@ using StandIn.Server;
 using UnityEngine;
 using Xunit;
 
-[Collection("SceneStandIn")]
 public class FrameworkTests
 {
     static UIPopupPanel NewPanel(string name, bool animated = false)
@@ -37,7 +36,13 @@ public class FrameworkTests
             Assert.Equal(CommonDefine.Phase.CI, PhaseManager.Instance.LastPhase);
             Assert.Contains("panelTitle", SceneStandIn.ScreenText());
         }
-        finally { host.Stop(); }
+        finally
+        {
+            // The title would go on running into the next tests' frames.
+            UnityEngine.Object.DestroyImmediate(PhaseManager.Instance.gameObject);
+            BKNetwork.Instance.Disconnect();
+            host.Stop();
+        }
     }
 
     // Each PlayPopup opens a level that holds the focus; a panel played over it joins that level, and

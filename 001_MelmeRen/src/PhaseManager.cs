@@ -31,6 +31,7 @@ public class PhaseManager : MonoBehaviour
 	public AchievementUI			achievementUI;
 	public ChallengeUI				challengeUI;
 	public OptionManager			optionManager;
+	public MissionManager			missionManager;
 
 	public AudioClip				bgmClip;
 

@@ -13,7 +13,9 @@ namespace StandIn.Server
         public static ServerHost Start(int webPort = 0, int gamePort = 0)
         {
             GameServer game = new GameServer(gamePort);
-            return new ServerHost { Game = game, Web = new WebServer(webPort, "127.0.0.1", game.Port) };
+            ServerHost host = new ServerHost { Game = game, Web = new WebServer(webPort, "127.0.0.1", game.Port) };
+            game.Accounts = host.Web.Accounts;
+            return host;
         }
 
         public void Stop()

@@ -58,7 +58,7 @@ namespace StandIn.Server
         /// <summary>VersionCheck answers error 4 inside this UTC window.</summary>
         public DateTime MaintenanceBegin, MaintenanceEnd;
         public string MaintenanceText = "The lanes are being polished.";
-        /// <summary>The notice list: image URL, forced view, NoticeMove.</summary>
+        /// <summary>The notice list: image URL, forced view, NoticeMove (the popup closes only through its Go button, so each notice leads somewhere).</summary>
         public int NoticeVersion = 1;
         public List<(string url, bool forceView, int move)> Notices;
 
@@ -83,7 +83,7 @@ namespace StandIn.Server
             this.gameIP = gameIP;
             this.gamePort = gamePort;
             this.tablesDir = tablesDir ?? Path.Combine(SourceDir(), "..", "..", "001_MelmeRen", "Resources", "Tables");
-            Notices = new List<(string, bool, int)> { (Url + "notice/1.png", false, 13), (Url + "notice/2.png", true, 0) };
+            Notices = new List<(string, bool, int)> { (Url + "notice/1.png", false, 8), (Url + "notice/2.png", true, 13) };
             listener.Prefixes.Add(Url);
             listener.Start();
             Task.Run(Listen);
