@@ -179,10 +179,10 @@ public class GameNetTests : IDisposable
     {
         Login(905);
         Bot bot = NewBot(906);
-        net.JoinLane(CommonDefine.GameMode.OneOnOne, 1, true);
-        bot.Proxy.JoinLane(S, X, CommonDefine.GameMode.OneOnOne, 2, true);
+        net.JoinLane(CommonDefine.GameMode.OneOnOne, 2, true);
+        bot.Proxy.JoinLane(S, X, CommonDefine.GameMode.OneOnOne, 3, true);
         Pump(() => net.CurrentLaneState == BKNetwork.LaneState.WaitPlayer && bot.Seen.Contains("lane WaitPlayer"));
-        bot.Proxy.JoinLane(S, X, CommonDefine.GameMode.OneOnOne, 1, true);
+        bot.Proxy.JoinLane(S, X, CommonDefine.GameMode.OneOnOne, 2, true);
         Pump(() => net.CurrentLaneState == BKNetwork.LaneState.WaitAction);
 
         net.JoinLane(CommonDefine.GameMode.Single, 101, true);
@@ -190,13 +190,47 @@ public class GameNetTests : IDisposable
         Assert.Equal(3000 - 500, AccountManager.Instance.Chip);
     }
 
+    /// <summary>What PhaseGameReady sets up before the lane: my player and the stage.</summary>
+    static void ReadyGame(Account me)
+    {
+        BowlingPlayerManager.Instance.Clear();
+        BowlingPlayerManager.Instance.SetPlayerInfo(false, me.UID, me.PID, 1, 0, me.UID, me.Chip, "us", 1, 1, 0, 0, 0, 0, 0, false, "", 0, 0, 0);
+        StageManager.Instance.SetStageIndex(1);
+    }
+
+    void ReadySteps(Bot bot = null)
+    {
+        Pump(() => net.CurrentLaneState == BKNetwork.LaneState.WaitAction);
+        net.GameReadyActionComplete();
+        if (bot != null) { bot.Proxy.GameReadyActionComplete(S, X); }
+        Pump(() => net.CurrentLaneState == BKNetwork.LaneState.Ready);
+        net.GameReadyComplete();
+        if (bot != null) { bot.Proxy.GameReadyComplete(S, X); }
+        Pump(() => net.CurrentLaneState == BKNetwork.LaneState.Game);
+    }
+
+    // A beginner's first 1-on-1 on the beginner stage starts at once against a rookie the server bowls for.
+    [Fact]
+    public void BeginnerMatch_RookieRivalBowlsItsFrame()
+    {
+        Account me = Login(911);
+        ReadyGame(me);
+        var turns = new List<int>();
+        net.NotifyNextPlayer = pid => turns.Add(pid);
+        net.JoinLane(CommonDefine.GameMode.OneOnOne, 1, true);
+        ReadySteps();
+        BowlingPlayer rookie = BowlingPlayerManager.Instance.AllPlayers.Single(p => !p.IsMine);
+        Assert.True(rookie.IsAutoPlayer);
+        net.SendScore(0, 10, 10, Standing(0), false);
+        Pump(() => turns.LastOrDefault() == me.PID);
+        Assert.Equal(rookie.PID, turns[0]);
+    }
+
     /// <summary>Friends, a challenge accepted, the lane's ready steps, then the game: A bowls first.</summary>
     Bot StartFriendBattle(Account me)
     {
         Bot bot = NewBot(me.PID + 1);
-        BowlingPlayerManager.Instance.Clear();
-        BowlingPlayerManager.Instance.SetPlayerInfo(false, me.UID, me.PID, 1, 0, me.UID, me.Chip, "us", 1, 1, 0, 0, 0, 0, 0, false, "", 0, 0, 0);
-        StageManager.Instance.SetStageIndex(1);
+        ReadyGame(me);
         net.InviteInGameFriendReq(me.PID + 1);
         Pump(() => bot.Seen.Contains("friend " + me.UID));
         bot.Proxy.AcceptInviteInGameFriendReq(S, X, me.UID, me.PID);
@@ -206,13 +240,7 @@ public class GameNetTests : IDisposable
         net.JoinFriendBattleReq(CommonDefine.PIDToUID(me.PID + 1), me.PID + 1, 1, true);
         Pump(() => bot.Seen.Contains("challenge " + me.UID));
         bot.Proxy.AcceptFriendBattleReq(S, X, me.UID, 1);
-        Pump(() => net.CurrentLaneState == BKNetwork.LaneState.WaitAction);
-        net.GameReadyActionComplete();
-        bot.Proxy.GameReadyActionComplete(S, X);
-        Pump(() => net.CurrentLaneState == BKNetwork.LaneState.Ready);
-        net.GameReadyComplete();
-        bot.Proxy.GameReadyComplete(S, X);
-        Pump(() => net.CurrentLaneState == BKNetwork.LaneState.Game);
+        ReadySteps(bot);
         return bot;
     }
 

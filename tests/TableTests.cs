@@ -164,7 +164,7 @@ public class TableTests : IClassFixture<TableTests.Patch>
         ShopInfoManager s = ShopInfoManager.Instance;
         s.Load();
         Assert.Null(s.GetCashShopInfo(801));
-        Assert.DoesNotContain("com.valredor.bowlingking.android.chip1", s.GetStoreProductIds());
+        Assert.DoesNotContain("melmeren.android.chip1", s.GetStoreProductIds());
     }
 
     // Stage 3 opens at weekends only; a stage without an opening row is closed every day.

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 public class AudioManager : MonoBehaviour
 {
 	private List<AudioSource>	m_listAudioSource	= new List<AudioSource>();
+	private List<AudioSource>	m_listMutedSource	= new List<AudioSource>();
 	private bool				m_isMute			= false;
 
 	private static AudioManager s_instance = null;
@@ -85,7 +86,7 @@ public class AudioManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Muting also stops what plays now.
+	/// Muting stops what plays now (the looping clips, e.g. the music); unmuting plays those again.
 	/// </summary>
 	public void Mute(bool isMute)
 	{
@@ -93,10 +94,13 @@ public class AudioManager : MonoBehaviour
 
 		if (isMute)
 		{
-			foreach (AudioSource source in m_listAudioSource)
-			{
-				source.Stop();
-			}
+			m_listMutedSource = m_listAudioSource.FindAll(s => s.isPlaying);
+			m_listMutedSource.ForEach(s => s.Stop());
+		}
+		else
+		{
+			m_listMutedSource.ForEach(s => s.Play());
+			m_listMutedSource.Clear();
 		}
 	}
 

@@ -436,11 +436,11 @@ public class BKNetwork : MonoBehaviour
 		AccountManager.Instance.SetLadderPoint(ladderPoint);
 	}
 
-	void OnNotifyPlayerInfo(HostID remote, string uid, int pid, int level, int exp, string name, long chip, string countryCode, int ballId, int pinId,
+	void OnNotifyPlayerInfo(HostID remote, bool isAutoPlayer, string uid, int pid, int level, int exp, string name, long chip, string countryCode, int ballId, int pinId,
 		int winCount, int playCount, int currentWinStreak, int maxWinStreak, long totalWinningChip, bool isFacebookLogin, string facebookId,
 		byte rankingTier, int ranking, long rankingScore, int[] achievementIds)
 	{
-		BowlingPlayerManager.Instance.SetPlayerInfo(false, uid, pid, level, exp, name, chip, countryCode, ballId, pinId, winCount, playCount,
+		BowlingPlayerManager.Instance.SetPlayerInfo(isAutoPlayer, uid, pid, level, exp, name, chip, countryCode, ballId, pinId, winCount, playCount,
 			currentWinStreak, maxWinStreak, totalWinningChip, isFacebookLogin, facebookId, rankingTier, ranking, rankingScore);
 		AchievementManager.Instance.LoadOpponentCompleteAchievementList(achievementIds);
 	}
@@ -512,19 +512,20 @@ public class BKNetwork : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A new friend or request, or a change of one: the friend screen is told what changed (an
-	/// accepted request leaves the request list, a block swaps the slot's buttons, a friend coming
-	/// online is announced).
+	/// A new friend or request, or a change of one. An open friend screen is told what changed (an
+	/// accepted request leaves the request list, a block swaps the slot's buttons; it rebuilds its
+	/// lists when it opens); a friend coming online is announced.
 	/// </summary>
 	void OnNotifyFriendInfo(HostID remote, CFriendInfo c)
 	{
 		PlayWithFriendsUI ui = PlayWithFriendsUI.Instance;
+		bool isOpen = ui != null && ui.IsOpen;
 		FriendInfo info = FriendManager.Instance.GetFriendInfo(c.UserUID);
 		if (info == null)
 		{
 			info = ToFriendInfo(c);
 			FriendManager.Instance.AddFriendInfo(info);
-			if (ui != null && info.isAccept) ui.RecreateFriendListSlot();
+			if (isOpen && info.isAccept) ui.RecreateFriendListSlot();
 			return;
 		}
 
@@ -534,23 +535,20 @@ public class BKNetwork : MonoBehaviour
 		info.isAccept = c.IsAccept;
 		info.isBlocked = c.IsBlocked;
 		info.isOnline = c.IsOnline;
-		if (ui == null)
-		{
-			return;
-		}
-		if (accepted)
+		if (isOpen && accepted)
 		{
 			ui.DeleteAddFriendSlot(info.uid);
 		}
-		if (accepted || onlineChanged)
+		if (isOpen && (accepted || onlineChanged))
 		{
 			ui.RecreateFriendListSlot();
 		}
-		else if (blockChanged)
+		else if (isOpen && blockChanged)
 		{
-			ui.RefreshFriendListSlotButton(info, info.isBlocked);
+			// The slot is found by its name, made from the state before the change.
+			ui.RefreshFriendListSlotButton(info, !info.isBlocked);
 		}
-		if (onlineChanged && info.isOnline && info.isAccept)
+		if (ui != null && onlineChanged && info.isOnline && info.isAccept)
 		{
 			ui.OpenFriendOnline(info);
 		}
@@ -560,7 +558,7 @@ public class BKNetwork : MonoBehaviour
 	{
 		FriendInfo info = FriendManager.Instance.GetFriendInfo(uid);
 		FriendManager.Instance.RemoveFriendInfo(uid);
-		if (info != null && PlayWithFriendsUI.Instance != null)
+		if (info != null && PlayWithFriendsUI.Instance != null && PlayWithFriendsUI.Instance.IsOpen)
 		{
 			if (info.isAccept) PlayWithFriendsUI.Instance.RecreateFriendListSlot();
 			else PlayWithFriendsUI.Instance.DeleteAddFriendSlot(uid);

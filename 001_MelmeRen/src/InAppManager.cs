@@ -369,8 +369,7 @@ public class InAppManager : MonoBehaviour
 
         if (isWWWSuccess)
         {
-            // The casts below assume Result is a boolean and ERR a value that casts straight to
-            // int. A reply of another shape throws here, before PurchaseComplete is called.
+            // Result must be a boolean. ERR comes from MiniJSON as a long, so it is converted.
             Dictionary<string, object> root = MiniJSON.Json.Deserialize(responseData) as Dictionary<string, object>;
 
             if (root.ContainsKey("Result"))
@@ -380,7 +379,7 @@ public class InAppManager : MonoBehaviour
 
             if (root.ContainsKey("ERR"))
             {
-                errorCode = (int)root["ERR"];
+                errorCode = Convert.ToInt32(root["ERR"]);
             }
         }
 

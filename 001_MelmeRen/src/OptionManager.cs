@@ -78,14 +78,13 @@ public class OptionManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Off mutes every sound; on plays the background music again.
+	/// Off mutes every sound; on plays the music that was playing again.
 	/// </summary>
 	public void SetSound(bool isOn)
 	{
 		m_isSoundOn = isOn;
 		PlayerPrefs.SetInt(playerprefs_sound, isOn ? 1 : 0);
 		AudioManager.Instance.Mute(!isOn);
-		PhaseManager.Instance.BGMMute(!isOn);
 	}
 
 	public void SetPush(bool isOn)

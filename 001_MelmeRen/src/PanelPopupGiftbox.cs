@@ -27,6 +27,10 @@ public class PanelPopupGiftbox : UIPopupPanel
 
     protected override void OnIn(bool isFirstCall)
     {
+        // Both buttons close the popup; the gift was credited by the server at login.
+        if (isFirstCall)
+            UIEventListener.Get(btnOk).onClick = UIEventListener.Get(btnReward).onClick = go => Out();
+
         // The message field is used as a localization key, not as display text.
         labelMessage.text = Localization.instance.Get(m_giftBoxInfo.message);
 

@@ -24,6 +24,7 @@ public class PanelTutorial : UIPopupPanel
 #region Protected
 	protected override void OnIn( bool isFirstCall )
 	{
+		UIEventListener.Get( btnOk ).onClick = go => Out();
 		PlayAnimation();
         StartCoroutine( BtnAnim() );
 

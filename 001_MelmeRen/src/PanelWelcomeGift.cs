@@ -14,5 +14,9 @@ public class PanelWelcomeGift : UIPopupPanel
 		labelCash.text = AccountManager.Instance.LoginCash.ToString();
 		labelChip.text = AccountManager.Instance.LoginChip.ToString();
 		labelTicket.text = AccountManager.Instance.LoginTicket.ToString();
+
+		// A touch on the panel closes it; the title waits for that before leaving.
+		if(isFirstCall)
+			UIEventListener.Get(gameObject).onClick = go => Out();
 	}
 }

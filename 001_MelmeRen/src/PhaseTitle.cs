@@ -144,9 +144,7 @@ public class PhaseTitle : PhaseBase
 	protected override void OnInit ()
 	{
 		// Rows must be added in State enum order: NextState advances by index (current + 1), and
-		// the list index must equal the enum value. UpdateFriend (12) is never added, so from
-		// GameServerLogin the index 12 lands on LoadNoticeList and the Connected row sits at index
-		// 15, not 16.
+		// the list index must equal the enum value.
 		m_stateData.Add(new StateData(State.TitleIntro,			TitleIntro,				TitleIntroUpdate,	null));
 		m_stateData.Add(new StateData(State.VersionCheck,		VersionCheck,			VersionCheckUpdate,	null));
 		m_stateData.Add(new StateData(State.LoadResource,		LoadResource,			LoadResourceUpdate,	null));
@@ -159,6 +157,7 @@ public class PhaseTitle : PhaseBase
 		m_stateData.Add(new StateData(State.InAppRestore,		InAppRestore,			InAppRestoreUpdate,	null));
 		m_stateData.Add(new StateData(State.FacebookLogin,		FacebookLogin,			FacebookLoginUpdate,null));
 		m_stateData.Add(new StateData(State.GameServerLogin,	GameServerLogin,		GameServerLoginUpdate,	null));
+		m_stateData.Add(new StateData(State.UpdateFriend,		UpdateFriend,			UpdateFriendUpdate,	null));
 		m_stateData.Add(new StateData(State.LoadNoticeList,		LoadNoticeList,			LoadNoticeListUpdate,	null));
 		m_stateData.Add(new StateData(State.ShowNoticeList,		ShowNoticeList,			ShowNoticeListUpdate,	null));
 		m_stateData.Add(new StateData(State.ShowGiftBox,		ShowGiftBox,			ShowGiftBoxUpdate,	null));
@@ -506,9 +505,6 @@ public class PhaseTitle : PhaseBase
 		}
 	}
 
-	/// <summary>
-	/// Not listed in the state table, so neither method runs.
-	/// </summary>
 	private void UpdateFriend()
 	{
 		FriendManager.Instance.UpdateFriendInfo();

@@ -8,12 +8,13 @@ using BowlingKingWebCommon;
 
 /// <summary>
 /// Keeps the design data files the web server patches in a cache folder, with the resource version
-/// they belong to. A file is cached under the file name of its URL, the name the readers ask for.
+/// they belong to (kept in the folder, so the two always agree). A file is cached under the file
+/// name of its URL, the name the readers ask for.
 /// </summary>
 public class ResourceManager : MonoBehaviour
 {
-	private const string playerpref_resourceversion	= "rv";
 	private const string cache_foldername			= "ResourceCache";
+	private const string version_filename			= "ResourceVersion";
 
 	/// <summary>
 	/// A failed download is tried again after this many seconds; the title waits for the patch.
@@ -47,7 +48,11 @@ public class ResourceManager : MonoBehaviour
 	/// </summary>
 	public int ResourceVersion
 	{
-		get { return PlayerPrefs.GetInt(playerpref_resourceversion); }
+		get
+		{
+			string path = Path.Combine(CachePath, version_filename);
+			return File.Exists(path) ? int.Parse(File.ReadAllText(path)) : 0;
+		}
 	}
 
 	public bool IsPatching
@@ -101,7 +106,7 @@ public class ResourceManager : MonoBehaviour
 	/// </summary>
 	public void ResetVersion()
 	{
-		PlayerPrefs.SetInt(playerpref_resourceversion, 0);
+		File.Delete(Path.Combine(CachePath, version_filename));
 	}
 
 	private IEnumerator Patch(int version, string[] urls)
@@ -124,7 +129,7 @@ public class ResourceManager : MonoBehaviour
 			m_patchProcess = (float)i / urls.Length;
 		}
 
-		PlayerPrefs.SetInt(playerpref_resourceversion, version);
+		File.WriteAllText(Path.Combine(CachePath, version_filename), version.ToString());
 		m_isPatching = false;
 	}
 }

@@ -468,10 +468,10 @@ public class ShopManager
                 m_purchaseCompleteDelegate(false, param1);
             }
         }
-        else
+        else if (param1 != null)
         {
             // Goods are credited and refresh kinds recorded before the UI and listeners hear of
-            // the success.
+            // the success. A restored purchase (no product pending here) is granted by the title.
             PurchaseComplete(param1, param2, true);
 
             ShopUI.Instance.PurchaseSuccess(param1);

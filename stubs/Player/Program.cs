@@ -1,6 +1,7 @@
 // The host's part (Unity's player is not here): loads the first scene and runs frames.
 using System;
 using System.Diagnostics;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using StandIn.Server;
@@ -62,7 +63,7 @@ namespace StandIn.Player
                     case "type":
                         if (Target(w) is GameObject f) f.SendMessage("OnInputText", w.Length > 2 ? w[2] : "");
                         break;
-                    case "drag": Drag(float.Parse(w[1]), float.Parse(w[2])); break;
+                    case "drag": w = line.Trim().Split(' ', 4, StringSplitOptions.RemoveEmptyEntries); Drag(float.Parse(w[1]), float.Parse(w[2]), w.Length > 3 ? Target(w.Skip(2).ToArray()) : null); break;
                     case "key":
                         if (w.Length > 1 && w[1] == "back") { Input.PressKey(KeyCode.Escape); Frames(1, false); }
                         break;
@@ -81,8 +82,10 @@ namespace StandIn.Player
         }
 
         // A swipe: the touch goes down low in the middle of the screen, moves by (dx, dy) pixels over 10 frames, and lifts.
-        static void Drag(float dx, float dy)
+        // With a NAME the touch begins on that object: the UI camera's raycast hits it while the touch is down.
+        static void Drag(float dx, float dy, GameObject on)
         {
+            UICamera.touchedObject = on;
             var from = new Vector3(Screen.width / 2f, Screen.height / 4f, 0);
             for (int i = 0; i <= 10; i++)
             {
@@ -90,6 +93,7 @@ namespace StandIn.Player
                 Frames(1, false);
             }
             Input.SetTouch(from + new Vector3(dx, dy, 0), false);
+            UICamera.touchedObject = null;
             Frames(1, false);
         }
     }

@@ -24,6 +24,8 @@ namespace StandIn.Server
         /// <summary>This step done (ready action, ready, rebattle).</summary>
         public bool Done;
         public int Rewinds;
+        /// <summary>The rookie rival of a beginner's first match: the server bowls for it.</summary>
+        public bool Auto;
         /// <summary>The pins the last ball left (true = standing), for a ball that timed out.</summary>
         public bool[] Pins;
     }
@@ -48,6 +50,8 @@ namespace StandIn.Server
 
     public partial class BowlingServer
     {
+        const int AutoPID = 999999999;
+
         void BindLanes(BowlingC2S.Stub c2s)
         {
             c2s.JoinLane = (r, mode, stageId, isNewMatch) => Do(r, (p, a) => JoinLane(p, a, mode, stageId));
@@ -167,10 +171,14 @@ namespace StandIn.Server
             }
             Lane lane = mode == CommonDefine.GameMode.Single ? null : players.Values.Select(o => o.Lane)
                 .FirstOrDefault(l => l != null && l.Mode == mode && l.StageId == stageId && l.State == BKNetwork.LaneState.WaitPlayer && !l.IsOver && l.Invited == null);
-            bool full = lane != null || mode == CommonDefine.GameMode.Single;
+            // A beginner's first 1-on-1 on the beginner stage is against a rookie the server bowls for.
+            bool rookie = lane == null && mode == CommonDefine.GameMode.OneOnOne && stageId == GameTables.Config("BeginnerStageID")
+                && a.Stats.GetValueOrDefault("a19") + a.Stats.GetValueOrDefault("a20") + a.Stats.GetValueOrDefault("a21") == 0;
+            bool full = lane != null || rookie || mode == CommonDefine.GameMode.Single;
             if (lane == null) { lane = new Lane { Mode = mode, StageId = stageId, Stage = stage }; }
             s2c.JoinLaneAck(p.Host, ctx, true, 0);
             Sit(lane, p, a);
+            if (rookie) { lane.Seats.Add(new Seat { Player = new Player { UID = CommonDefine.PIDToUID(AutoPID), Lane = lane }, PID = AutoPID, Auto = true }); }
             if (full) { StartAction(lane); }
         }
 
@@ -202,7 +210,7 @@ namespace StandIn.Server
         /// </summary>
         void StartAction(Lane lane)
         {
-            int rate = lane.Mode == CommonDefine.GameMode.Single || random.Next(10) != 0 ? 0 : 2;
+            int rate = lane.Mode == CommonDefine.GameMode.Single || lane.Seats.Any(x => x.Auto) || random.Next(10) != 0 ? 0 : 2;
             lane.Entry = lane.Stage.Num("EntryFee");
             if (rate != 0)
             {
@@ -216,9 +224,15 @@ namespace StandIn.Server
                 s2c.NotifyGameBonusRate(seat.Player.Host, ctx, rate);
                 foreach (Seat other in lane.Seats.Where(o => o != seat))
                 {
+                    if (other.Auto)
+                    {
+                        s2c.NotifyPlayerInfo(seat.Player.Host, ctx, true, other.Player.UID, AutoPID, 1, 0, "Rookie", lane.Entry, "us", 1, 1,
+                            0, 0, 0, 0, 0, false, "", 0, 0, 0, new int[0]);
+                        continue;
+                    }
                     Account oa = Accounts[other.Player.UID];
                     Rank rank = Roll(other.Player, RankingType.Multi);
-                    s2c.NotifyPlayerInfo(seat.Player.Host, ctx, oa.UID, oa.PID, oa.Level, oa.Exp, Nick(oa), oa.Chip, other.Player.Country,
+                    s2c.NotifyPlayerInfo(seat.Player.Host, ctx, false, oa.UID, oa.PID, oa.Level, oa.Exp, Nick(oa), oa.Chip, other.Player.Country,
                         oa.Balls.FirstOrDefault(b => b.Value).Key, oa.Pins.FirstOrDefault(b => b.Value).Key,
                         (int)oa.Stats.GetValueOrDefault("a19"), (int)(oa.Stats.GetValueOrDefault("a19") + oa.Stats.GetValueOrDefault("a20") + oa.Stats.GetValueOrDefault("a21")),
                         0, 0, rank.Score, !string.IsNullOrEmpty(oa.FacebookID), oa.FacebookID, Tier(RankingType.Multi, rank),
@@ -236,7 +250,7 @@ namespace StandIn.Server
             Lane lane = p.Lane;
             if (lane == null || lane.State != step || lane.IsOver) { return; }
             lane.Seats.First(s => s.Player == p).Done = true;
-            if (lane.Seats.Any(s => !s.Done)) { return; }
+            if (lane.Seats.Any(s => !s.Done && !s.Auto)) { return; }
             foreach (Seat seat in lane.Seats) { seat.Done = false; }
             if (step == BKNetwork.LaneState.WaitAction) { Broadcast(lane, BKNetwork.LaneState.Ready); }
             else { StartGame(lane); }
@@ -252,6 +266,7 @@ namespace StandIn.Server
                 Player p = seat.Player;
                 seat.Frames.Clear();
                 seat.Rewinds = 0;
+                if (seat.Auto) { continue; }
                 if (lane.Mode == CommonDefine.GameMode.Single)
                 {
                     p.StagePlays[lane.StageId] = p.StagePlays.GetValueOrDefault(lane.StageId) + 1;
@@ -280,10 +295,24 @@ namespace StandIn.Server
                 seat.Frames.Add(new List<Ball>());
                 seat.Pins = Enumerable.Repeat(true, 10).ToArray();
             }
-            if (lane.Mode != CommonDefine.GameMode.Single)
+            if (seat.Auto)
+            {
+                After(lane, 2000, () => AutoBall(seat));
+            }
+            else if (lane.Mode != CommonDefine.GameMode.Single)
             {
                 After(lane, GameTables.Config("RoundLimitPeriod"), () => Score(seat.Player, -1, seat.Pins, false));
             }
+        }
+
+        /// <summary>The rookie knocks down a random number of the standing pins.</summary>
+        void AutoBall(Seat seat)
+        {
+            bool[] pins = (bool[])seat.Pins.Clone();
+            List<int> standing = Enumerable.Range(0, pins.Length).Where(i => pins[i]).ToList();
+            int fall = random.Next(standing.Count + 1);
+            foreach (int i in standing.OrderBy(i => random.Next()).Take(fall)) { pins[i] = false; }
+            Score(seat.Player, fall, pins, false);
         }
 
         static bool IsLastFrame(Lane lane, Seat seat) { return seat.Frames.Count == lane.MaxFrame; }
@@ -330,7 +359,7 @@ namespace StandIn.Server
             seat.Pins = pins;
             int score = TotalScore(lane, seat);
             foreach (Player to in lane.Players) { s2c.NotifyPlayResult(to.Host, ctx, seat.PID, score, fall, pins, gutter); }
-            if (lane.Mode != CommonDefine.GameMode.Single) { MissionBall(seat, frame); }
+            if (lane.Mode != CommonDefine.GameMode.Single && !seat.Auto) { MissionBall(seat, frame); }
 
             bool isFrameOver = IsFrameOver(lane, seat);
             if (isFrameOver)
@@ -385,7 +414,7 @@ namespace StandIn.Server
                 if (scores.Values.Count(v => v == best) == 1) { winner = scores.First(s => s.Value == best).Key; }
             }
             long pot = (long)(lane.Entry * lane.Seats.Count * (100 - lane.Stage.Num("RentalFee")) / 100.0 + 0.1);
-            foreach (Seat seat in lane.Seats)
+            foreach (Seat seat in lane.Seats.Where(x => !x.Auto))
             {
                 Player p = seat.Player;
                 Account a = Accounts[p.UID];
@@ -424,7 +453,7 @@ namespace StandIn.Server
                 }
             }
             // Sent once every rank counts this game.
-            foreach (Seat seat in lane.Seats)
+            foreach (Seat seat in lane.Seats.Where(x => !x.Auto))
             {
                 Player p = seat.Player;
                 SendActor(p, Accounts[p.UID]);
@@ -465,7 +494,7 @@ namespace StandIn.Server
             if (lane == null || !lane.IsOver || lane.State != BKNetwork.LaneState.WaitPlayer) { return; }
             lane.Seats.First(s => s.Player == p).Done = true;
             foreach (Player to in lane.Players) { s2c.ReBattleAck(to.Host, ctx, a.PID); }
-            if (lane.Seats.All(s => s.Done)) { StartAction(lane); }
+            if (lane.Seats.All(s => s.Done || s.Auto)) { StartAction(lane); }
         }
 
         /// <summary>Buying uses it at once for the _RefInGameShop price; otherwise one owned item is used.</summary>
@@ -522,6 +551,7 @@ namespace StandIn.Server
         /// </summary>
         void LeaveLane(Player p, bool tellLeaver)
         {
+            Console.Error.WriteLine("DEBUGLEAVE " + p.UID + " " + tellLeaver + " " + (p.Lane != null) + Environment.StackTrace);
             Lane lane = p.Lane;
             if (lane == null) { return; }
             Seat seat = lane.Seats.First(s => s.Player == p);
@@ -543,6 +573,7 @@ namespace StandIn.Server
         /// <summary>Ends the lane; its players are told the state None unless quiet.</summary>
         void Close(Lane lane, bool tell = true)
         {
+            Console.Error.WriteLine("DEBUGCLOSE " + tell + Environment.StackTrace);
             StopTimer(lane);
             foreach (Player p in lane.Players.ToList())
             {

@@ -107,6 +107,8 @@ namespace StandIn.Server
             p.LastLogin = DateTime.Now;
             lock (Accounts)
             {
+                // A new session starts outside any lane (an earlier one may have left the player in one).
+                LeaveLane(p, false);
                 foreach (RankingType type in new[] { RankingType.Single, RankingType.Multi })
                 {
                     Roll(p, type);
@@ -115,6 +117,8 @@ namespace StandIn.Server
                     PayFinishedSeason(p, Accounts[uid], type);
                 }
                 s2c.NotifyStagePlayCnt(p.Host, ctx, new Dictionary<int, int>(p.StagePlays));
+                // The title has no friend step, so the list comes with the login.
+                s2c.FriendListAck(p.Host, ctx, FriendList(p));
                 TellFriends(p);
             }
             // Last, so that the client has the rankings once it is logged in.
@@ -305,7 +309,7 @@ namespace StandIn.Server
         void BuyEquip(Player p, Account a, bool isBall, int id)
         {
             Dictionary<string, string> row = isBall ? GameTables.Row("_RefBallShop", "RefBallID", id) : GameTables.Row("_RefPinShop", "RefPinID", id);
-            string cost = isBall && a.Level < row.Num("BuyLevel") ? "Unlock" : "Buy";
+            string cost = isBall && row != null && a.Level < row.Num("BuyLevel") ? "Unlock" : "Buy";
             bool ok = row != null && Pay(a, row.Num(cost + "CostType"), row.Num(cost + "Cost"));
             if (ok) { (isBall ? a.Balls : a.Pins).TryAdd(id, false); }
             SendActor(p, a);
@@ -368,6 +372,12 @@ namespace StandIn.Server
             };
         }
 
+        /// <summary>The friends (accepted) and the requests to this player.</summary>
+        List<CFriendInfo> FriendList(Player p)
+        {
+            return p.Friends.Concat(p.Requests).Select(uid => FriendInfo(PlayerOf(uid), p)).ToList();
+        }
+
         /// <summary>Friends online see this player's new state (online, offline).</summary>
         void TellFriends(Player p)
         {
@@ -380,8 +390,7 @@ namespace StandIn.Server
 
         void BindFriends(BowlingC2S.Stub c2s)
         {
-            c2s.RequestFriendList = (r) => Do(r, (p, a) =>
-                s2c.FriendListAck(p.Host, ctx, p.Friends.Concat(p.Requests).Select(uid => FriendInfo(PlayerOf(uid), p)).ToList()));
+            c2s.RequestFriendList = (r) => Do(r, (p, a) => s2c.FriendListAck(p.Host, ctx, FriendList(p)));
             c2s.InviteInGameFriendReq = (r, pid) => Do(r, (p, a) =>
             {
                 Account other = Accounts.Values.FirstOrDefault(x => x.PID == pid);

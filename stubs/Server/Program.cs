@@ -17,6 +17,7 @@ namespace StandIn.Server
 
             ServerHost host = ServerHost.Start(0, gamePort);
             Console.WriteLine("game server on 127.0.0.1:" + host.GamePort);
+            Console.WriteLine("web server on " + host.WebUrl);
 
             ManualResetEventSlim done = new ManualResetEventSlim();
             Console.CancelKeyPress += (sender, e) => { e.Cancel = true; done.Set(); };

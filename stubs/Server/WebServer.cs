@@ -5,11 +5,10 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
-using System.Xml.Linq;
 
 namespace StandIn.Server
 {
@@ -53,24 +52,25 @@ namespace StandIn.Server
         public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
         /// <summary>VersionCheck: a client below this gets error 3 (update).</summary>
         public int MinClientVersion = 1;
-        /// <summary>VersionCheck: an older client version gets the patch files, a newer one error 2 (reset).</summary>
-        public int ResourceVersion = 1;
+        /// <summary>VersionCheck: an older client version gets the patch files, a newer one error 2 (reset). The served
+        /// tables hold this server's address, so the version is taken from it and the tables' content.</summary>
+        public int ResourceVersion;
         /// <summary>VersionCheck answers error 4 inside this UTC window.</summary>
         public DateTime MaintenanceBegin, MaintenanceEnd;
         public string MaintenanceText = "The lanes are being polished.";
-        /// <summary>The notice list: image URL, forced view, NoticeMove (the popup closes only through its Go button, so each notice leads somewhere).</summary>
         public int NoticeVersion = 1;
+        /// <summary>The notice list: image URL, forced view, NoticeMove (the popup closes only through its Go button, so each notice leads somewhere).</summary>
         public List<(string url, bool forceView, int move)> Notices;
 
         readonly HttpListener listener = new HttpListener();
-        readonly string tablesDir, gameIP;
+        readonly string gameIP;
         readonly int gamePort;
         readonly Dictionary<string, (string uid, string product)> tokens = new Dictionary<string, (string, string)>();
         readonly HashSet<string> transactions = new HashSet<string>();
         int lastPID;
 
-        /// <summary>A port of 0 means a free one. The tables are 001_MelmeRen/Resources/Tables unless named.</summary>
-        public WebServer(int port, string gameIP, int gamePort, string tablesDir = null)
+        /// <summary>A port of 0 means a free one.</summary>
+        public WebServer(int port, string gameIP, int gamePort)
         {
             if (port == 0)
             {
@@ -82,14 +82,13 @@ namespace StandIn.Server
             Url = "http://127.0.0.1:" + port + "/";
             this.gameIP = gameIP;
             this.gamePort = gamePort;
-            this.tablesDir = tablesDir ?? Path.Combine(SourceDir(), "..", "..", "001_MelmeRen", "Resources", "Tables");
+            ResourceVersion = BitConverter.ToInt32(SHA256.HashData(Encoding.UTF8.GetBytes(Url + string.Concat(Directory.GetFiles(GameTables.Folder, "*.xml")
+                .OrderBy(f => f).Select(f => f + File.ReadAllText(f))))), 0) & int.MaxValue | 1;
             Notices = new List<(string, bool, int)> { (Url + "notice/1.png", false, 8), (Url + "notice/2.png", true, 13) };
             listener.Prefixes.Add(Url);
             listener.Start();
             Task.Run(Listen);
         }
-
-        static string SourceDir([CallerFilePath] string file = "") { return Path.GetDirectoryName(file); }
 
         public void Stop()
         {
@@ -156,7 +155,7 @@ namespace StandIn.Server
                 case "BuyEquipBall":
                 case "BuyEquipPin":
                     bool isBall = api == "BuyEquipBall";
-                    Dictionary<string, string> row = Rows(isBall ? "_RefBallShop" : "_RefPinShop").FirstOrDefault(r => r["CodeName"] == Str(q, "CodeName"));
+                    Dictionary<string, string> row = GameTables.Rows(isBall ? "_RefBallShop" : "_RefPinShop").FirstOrDefault(r => r["CodeName"] == Str(q, "CodeName"));
                     if (a == null || row == null) return Reply(Failed);
                     string cost = Bool(q, "IsUnlock") ? "Unlock" : "Buy";
                     if (!Pay(a, Num(row, cost + "CostType"), Num(row, cost + "Cost"))) return Reply(NotEnoughMoney);
@@ -181,14 +180,14 @@ namespace StandIn.Server
                 return Reply(4, "closedservertext", MaintenanceText, "closedserverbeginutctime", Seconds(MaintenanceBegin), "closedserverendutctime", Seconds(MaintenanceEnd));
             if (Num(q, "ResourceVersion") > ResourceVersion) return Reply(2);
             // Each table under the name its reader asks for (<Name>.xts); the client patches when its version is older.
-            string[] files = Directory.GetFiles(tablesDir, "*.xml").Select(f => Url + "tables/" + Path.ChangeExtension(Path.GetFileName(f), ".xts")).ToArray();
+            string[] files = Directory.GetFiles(GameTables.Folder, "*.xml").Select(f => Url + "tables/" + Path.ChangeExtension(Path.GetFileName(f), ".xts")).ToArray();
             return Reply(0, "loginserverurl", Url, "resourceversion", ResourceVersion, "servertype", 0, "arrresourcefileurl", files);
         }
 
         Account NewAccount()
         {
-            Account a = new Account { PID = ++lastPID };
-            a.UID = a.PID.ToString("D9");   // CommonDefine.PIDToUID
+            while (Accounts.ContainsKey((++lastPID).ToString("D9"))) { }
+            Account a = new Account { PID = lastPID, UID = lastPID.ToString("D9") };   // CommonDefine.PIDToUID
             Accounts[a.UID] = a;
             return a;
         }
@@ -209,7 +208,7 @@ namespace StandIn.Server
             }
             var gifts = a.Gifts.Select(g => new Dictionary<string, object> { { "g01", g.type }, { "g02", g.item }, { "g03", g.value }, { "g04", g.message } }).ToList();
             a.Gifts.Clear();
-            var oneTime = Rows("_RefCashShop").Where(r => Num(r, "Repurchase") == 0 && a.Payments.ContainsKey((int)Num(r, "ID")));
+            var oneTime = GameTables.Rows("_RefCashShop").Where(r => Num(r, "Repurchase") == 0 && a.Payments.ContainsKey((int)Num(r, "ID")));
 
             Dictionary<string, object> reply = Reply(0,
                 "c06", a.PID, "a02", a.PID, "a10", a.Level, "a11", a.Exp, "a12", a.Cash, "a13", a.Chip, "a15", a.Ticket, "a14", a.LadderPoint,
@@ -260,7 +259,7 @@ namespace StandIn.Server
             }
             catch (Exception) { }
             Account to;
-            Dictionary<string, string> shop = Rows("_RefCashShop").FirstOrDefault(r => r["ProductID"] == product);
+            Dictionary<string, string> shop = GameTables.Rows("_RefCashShop").FirstOrDefault(r => r["ProductID"] == product);
             if (transaction == null || transactions.Contains(transaction) || shop == null || !tokens.TryGetValue(Str(q, "PurchaseToken") ?? "", out issued)
                 || issued.product != product || !Accounts.TryGetValue(Str(q, "ToUID") ?? "", out to))
                 return Reply(Failed, "Result", false);
@@ -270,7 +269,7 @@ namespace StandIn.Server
             int id = (int)Num(shop, "ID");
             to.Payments[id] = to.Payments.GetValueOrDefault(id) + 1;
             to.IsADFree |= product.EndsWith(".adfree");
-            foreach (Dictionary<string, string> item in Rows("_RefPackageItem").Where(r => r["ID"] == shop["PackageItemID"]))
+            foreach (Dictionary<string, string> item in GameTables.Rows("_RefPackageItem").Where(r => r["ID"] == shop["PackageItemID"]))
             {
                 long amount = Num(item, "Amount");
                 int itemId = (int)Num(item, "ItemID");
@@ -292,24 +291,18 @@ namespace StandIn.Server
             if (path.StartsWith("tables/"))
             {
                 // The table's shipped XML under its cache name, with {web} made this server's address.
-                string file = Path.Combine(tablesDir, Path.ChangeExtension(Path.GetFileName(path), ".xml"));
+                string file = Path.Combine(GameTables.Folder, Path.ChangeExtension(Path.GetFileName(path), ".xml"));
                 return File.Exists(file) ? Encoding.UTF8.GetBytes(File.ReadAllText(file).Replace("{web}", Url.TrimEnd('/'))) : null;
             }
             if (path == "notice/list.json")
                 return JsonSerializer.SerializeToUtf8Bytes(new Dictionary<string, object> { { "version", NoticeVersion },
                     { "notice_new", Notices.Select(n => new Dictionary<string, object> { { "url", n.url }, { "forceview", n.forceView }, { "move", n.move } }).ToList() } });
             if (path.StartsWith("bundle/"))
-                return Rows("_RefDownloadAssetInfo").Any(r => r["AssetId"] == path.Substring(7)) ? Encoding.UTF8.GetBytes(path) : null;
+                return GameTables.Rows("_RefDownloadAssetInfo").Any(r => r["AssetId"] == path.Substring(7)) ? Encoding.UTF8.GetBytes(path) : null;
             // Notice, shop, promotion and achievement images: the engine stand-in makes any bytes a blank texture.
             if (new[] { "notice/", "shop/", "promotion/", "icon/" }.Any(path.StartsWith))
                 return new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 };
             return null;
-        }
-
-        List<Dictionary<string, string>> Rows(string table)
-        {
-            return XDocument.Load(Path.Combine(tablesDir, table + ".xml")).Root.Elements("Node")
-                .Select(n => n.Elements().ToDictionary(e => e.Name.LocalName, e => e.Value)).ToList();
         }
 
         static Dictionary<string, object> Reply(int error, params object[] pairs)

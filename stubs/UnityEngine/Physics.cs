@@ -42,8 +42,10 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
+        Transform m_transform;
         public Collider collider { get; internal set; }
-        public Transform transform { get { return collider.transform; } }
+        // Settable for a UI hit that no collider makes (the host's touch on an object).
+        public Transform transform { get { return collider != null ? collider.transform : m_transform; } set { m_transform = value; } }
         public float distance { get; internal set; }
     }
 

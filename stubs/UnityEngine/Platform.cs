@@ -122,12 +122,14 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, JsonElement> prefs;
+        static string prefsDir;
 
         static Dictionary<string, JsonElement> Prefs
         {
             get
             {
-                if (prefs != null) return prefs;
+                if (prefs != null && prefsDir == Application.DataDir) return prefs;
+                prefsDir = Application.DataDir;
                 string f = Path.Combine(Application.DataDir, "prefs.json");
                 prefs = File.Exists(f) ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(f)) : new Dictionary<string, JsonElement>();
                 return prefs;

@@ -96,15 +96,19 @@ namespace UnityEngine
                 if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { if (v == null) f.SetValue(c, Activator.CreateInstance(ft)); continue; }
                 if (ft == typeof(string)) { if (v == null) f.SetValue(c, ""); continue; }
                 if ((v as Object) != null) continue;
-                object w = Child(c, f.Name, ft, chain);
+                Type carries = null;
+                Transform p = c.transform.parent;
+                if (p != null) foreach (Component pc in p.gameObject.components) { carries = carries ?? FieldComponent(pc.GetType(), c.gameObject.name + "." + f.Name); }
+                object w = Child(c, f.Name, ft, chain, carries ?? FieldComponent(c.GetType(), f.Name));
                 if (w != null) f.SetValue(c, w);
             }
         }
 
         // A GameObject/Transform/Component field's value: a child named after the field, or the type up the chain.
-        static object Child(Component c, string name, Type ft, List<Component> chain)
+        static object Child(Component c, string name, Type ft, List<Component> chain, Type carries = null)
         {
             if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) return null;
+            if (carries != null && ft != typeof(GameObject)) ft = carries;
             if (ft != typeof(GameObject) && ft != typeof(Transform))
             {
                 Component up = chain.LastOrDefault(x => ft.IsInstanceOfType(x));
@@ -113,13 +117,13 @@ namespace UnityEngine
             }
             var child = new GameObject(name, false) { standIn = true };
             child.transform.parent = c.transform;
-            if (ft == typeof(GameObject)) return child;
+            if (ft == typeof(GameObject) && carries == null) return child;
             if (ft == typeof(Transform)) return child.transform;
-            Component nc = child.AddComponent(ft);
+            Component nc = child.AddComponent(carries ?? ft);
             chain.Add(nc);
             Wire(nc, chain);
             chain.RemoveAt(chain.Count - 1);
-            return nc;
+            return ft == typeof(GameObject) ? (object)child : nc;
         }
 
         // An element of an array the scene data sizes: objects as a field would get, placeholders for art, defaults.
@@ -127,31 +131,53 @@ namespace UnityEngine
         {
             if (et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et)) return Child(c, name, et, chain);
             if (typeof(Object).IsAssignableFrom(et) && !et.IsAbstract) { var o = (Object)Activator.CreateInstance(et); o.name = name; return o; }
+            if (et.IsDefined(typeof(SerializableAttribute), false) && et.IsClass && et != typeof(string))
+            {
+                object o = Activator.CreateInstance(et);
+                foreach (FieldInfo f in et.GetFields(BindingFlags.Instance | BindingFlags.Public))
+                    if (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) f.SetValue(o, Child(c, name + "." + f.Name, f.FieldType, chain));
+                return o;
+            }
             return et.IsValueType ? Activator.CreateInstance(et) : et == typeof(string) ? "" : null;
         }
 
-        // Resources/Scene/ArraySizes.txt: "Type.field = N" lines, the element counts a scene holds in its arrays.
-        static Dictionary<string, int> arraySizes;
+        // Resources/Scene/Fields.txt: "Type.field = N" (an array's element count) and "Type.field : Component" (the
+        // component the field's object carries) lines, what a scene holds beyond its fields' types.
+        static Dictionary<string, string> sceneFields;
 
-        static int ArraySize(Type t, string field)
+        static string SceneField(Type t, string field)
         {
-            if (arraySizes == null)
+            if (sceneFields == null)
             {
-                arraySizes = new Dictionary<string, int>();
-                var asset = Resources.Load("Scene/ArraySizes") as TextAsset;
+                sceneFields = new Dictionary<string, string>();
+                var asset = Resources.Load("Scene/Fields") as TextAsset;
                 foreach (string line in (asset != null ? asset.text : "").Split('\n'))
                 {
-                    string[] kv = line.Split('=');
-                    int n;
-                    if (kv.Length == 2 && int.TryParse(kv[1].Trim(), out n)) arraySizes[kv[0].Trim()] = n;
+                    int i = line.IndexOfAny(new[] { '=', ':' });
+                    if (i > 0 && !line.StartsWith("#")) sceneFields[line.Substring(0, i).Trim()] = line.Substring(i).Trim();
                 }
             }
             for (; t != null; t = t.BaseType)
             {
-                int n;
-                if (arraySizes.TryGetValue(t.Name + "." + field, out n)) return n;
+                string v;
+                if (sceneFields.TryGetValue(t.Name + "." + field, out v)) return v;
             }
-            return 0;
+            return null;
+        }
+
+        static int ArraySize(Type t, string field)
+        {
+            string v = SceneField(t, field);
+            int n;
+            return v != null && v.StartsWith("=") && int.TryParse(v.Substring(1).Trim(), out n) ? n : 0;
+        }
+
+        static Type FieldComponent(Type t, string field)
+        {
+            string v = SceneField(t, field);
+            if (v == null || !v.StartsWith(":")) return null;
+            string name = v.Substring(1).Trim();
+            return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(x => x != null);
         }
 
         // Instantiate: a deep copy of the tree; references inside it point at the copies.

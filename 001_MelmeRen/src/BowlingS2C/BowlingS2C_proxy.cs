@@ -114,9 +114,10 @@ namespace BowlingS2C
             return Send(remote, rmiContext, __msg, "NotifyLaneState", Common.NotifyLaneState);
         }
 
-        public bool NotifyPlayerInfo(HostID remote, RmiContext rmiContext, string uid, int pid, int level, int exp, string name, long chip, string countryCode, int ballId, int pinId, int winCount, int playCount, int currentWinStreak, int maxWinStreak, long totalWinningChip, bool isFacebookLogin, string facebookId, byte rankingTier, int ranking, long rankingScore, int[] achievementIds)
+        public bool NotifyPlayerInfo(HostID remote, RmiContext rmiContext, bool isAutoPlayer, string uid, int pid, int level, int exp, string name, long chip, string countryCode, int ballId, int pinId, int winCount, int playCount, int currentWinStreak, int maxWinStreak, long totalWinningChip, bool isFacebookLogin, string facebookId, byte rankingTier, int ranking, long rankingScore, int[] achievementIds)
         {
             Message __msg = new Message();
+            __msg.Write(isAutoPlayer);
             __msg.Write(uid);
             __msg.Write(pid);
             __msg.Write(level);

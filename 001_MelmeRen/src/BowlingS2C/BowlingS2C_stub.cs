@@ -34,7 +34,7 @@ namespace BowlingS2C
         public JoinLaneAckDelegate JoinLaneAck;
         public delegate void NotifyLaneStateDelegate(HostID remote, BKNetwork.LaneState laneState);
         public NotifyLaneStateDelegate NotifyLaneState;
-        public delegate void NotifyPlayerInfoDelegate(HostID remote, string uid, int pid, int level, int exp, string name, long chip, string countryCode, int ballId, int pinId, int winCount, int playCount, int currentWinStreak, int maxWinStreak, long totalWinningChip, bool isFacebookLogin, string facebookId, byte rankingTier, int ranking, long rankingScore, int[] achievementIds);
+        public delegate void NotifyPlayerInfoDelegate(HostID remote, bool isAutoPlayer, string uid, int pid, int level, int exp, string name, long chip, string countryCode, int ballId, int pinId, int winCount, int playCount, int currentWinStreak, int maxWinStreak, long totalWinningChip, bool isFacebookLogin, string facebookId, byte rankingTier, int ranking, long rankingScore, int[] achievementIds);
         public NotifyPlayerInfoDelegate NotifyPlayerInfo;
         public delegate void NotifyPlayGameDelegate(HostID remote, int firstPid, int entryChip);
         public NotifyPlayGameDelegate NotifyPlayGame;
@@ -209,6 +209,7 @@ namespace BowlingS2C
                 }
                 case Common.NotifyPlayerInfo:
                 {
+                    bool isAutoPlayer; __msg.Read(out isAutoPlayer);
                     string uid; __msg.Read(out uid);
                     int pid; __msg.Read(out pid);
                     int level; __msg.Read(out level);
@@ -230,7 +231,7 @@ namespace BowlingS2C
                     long rankingScore; __msg.Read(out rankingScore);
                     int[] achievementIds; __msg.Read(out achievementIds);
                     if (BeforeRmiInvocation != null) { BeforeRmiInvocation(new BeforeRmiSummary { hostID = remote }); }
-                    if (NotifyPlayerInfo != null) { NotifyPlayerInfo(remote, uid, pid, level, exp, name, chip, countryCode, ballId, pinId, winCount, playCount, currentWinStreak, maxWinStreak, totalWinningChip, isFacebookLogin, facebookId, rankingTier, ranking, rankingScore, achievementIds); }
+                    if (NotifyPlayerInfo != null) { NotifyPlayerInfo(remote, isAutoPlayer, uid, pid, level, exp, name, chip, countryCode, ballId, pinId, winCount, playCount, currentWinStreak, maxWinStreak, totalWinningChip, isFacebookLogin, facebookId, rankingTier, ranking, rankingScore, achievementIds); }
                     return true;
                 }
                 case Common.NotifyPlayGame:
