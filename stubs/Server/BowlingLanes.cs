@@ -551,7 +551,6 @@ namespace StandIn.Server
         /// </summary>
         void LeaveLane(Player p, bool tellLeaver)
         {
-            Console.Error.WriteLine("DEBUGLEAVE " + p.UID + " " + tellLeaver + " " + (p.Lane != null) + Environment.StackTrace);
             Lane lane = p.Lane;
             if (lane == null) { return; }
             Seat seat = lane.Seats.First(s => s.Player == p);
@@ -573,7 +572,6 @@ namespace StandIn.Server
         /// <summary>Ends the lane; its players are told the state None unless quiet.</summary>
         void Close(Lane lane, bool tell = true)
         {
-            Console.Error.WriteLine("DEBUGCLOSE " + tell + Environment.StackTrace);
             StopTimer(lane);
             foreach (Player p in lane.Players.ToList())
             {
