@@ -11,102 +11,25 @@ using Xunit;
 // The panels' jobs: tables patched as the title gets them, the player logged in to the stand-in game
 // server, and each screen's controller loaded as the scene holds it.
 [Collection("SceneStandIn")]
-public class PanelsTests : IClassFixture<PanelsTests.Game>, IDisposable
+public class PanelsTests : SceneTest, IClassFixture<PanelsTests.Game>
 {
-    public class Game : IDisposable
+    public class Game : LoggedInGame
     {
-        public readonly string Dir = Directory.CreateTempSubdirectory("melmeren-panels").FullName;
-        public readonly ServerHost Host = ServerHost.Start();
-        public readonly Account Me;
+        public Game() : base("melmeren-panels", 1601) { }
 
-        public Game()
+        protected override void LoadTables()
         {
-            Environment.SetEnvironmentVariable("MELMEREN_DATA_DIR", Dir);
-            Environment.SetEnvironmentVariable("MELMEREN_WEB_URL", Host.WebUrl);
-            string[] urls = null;
-            string loginUrl = null;
-            BKApi.Instance.VersionCheck(1, 0, "", (ok, err, data) =>
-            {
-                var reply = (Dictionary<string, object>)MiniJSON.Json.Deserialize(data);
-                urls = ((List<object>)reply["arrresourcefileurl"]).Cast<string>().ToArray();
-                loginUrl = (string)reply["loginserverurl"];
-            });
-            Pump(() => urls != null);
-            BKApi.Instance.SetBaseUrl(loginUrl);
-            ResourceManager.Instance.ProcessPatch(default, 1, urls);
-            Pump(() => !ResourceManager.Instance.IsPatching);
-            ShardConfigInfo.Instance.Load();
-            AccountInfoManager.Instance.Load();
-            AccountRewardManager.Instance.Load();
-            RankManager.Instance.Load();
             ShopInfoManager.Instance.Load();
             SlotMachineInfoManager.Instance.Load();
-            InAppManager.Instance.Init("com.pnixgames.bowlingking", ShopInfoManager.Instance.GetStoreProductIds());
-
-            Me = NewAccount(1601);
-            if (BowlingGameSystem.Instance == null) { new BowlingGameSystem(); }
-            AccountManager.Instance.SetUID(Me.UID);
-            AccountManager.Instance.Login(false, 0, Me.PID, Me.Level, Me.Exp, Me.Cash, Me.Chip, Me.Ticket, 0, true, false, false, DateTime.Now);
-            BKNetwork.Instance.Connect(Me.UID, "127.0.0.1", Host.GamePort);
-            Pump(() => BKNetwork.Instance.IsLogin);
-        }
-
-        public Account NewAccount(int pid)
-        {
-            lock (Host.Web.Accounts) { return Host.Web.Accounts[CommonDefine.PIDToUID(pid)] = new Account { UID = CommonDefine.PIDToUID(pid), PID = pid }; }
-        }
-
-        public void Dispose()
-        {
-            BKNetwork.Instance.Disconnect();
-            Host.Stop();
+            InAppManager.Instance.Init("melmeren", ShopInfoManager.Instance.GetStoreProductIds());
         }
     }
 
     readonly Game game;
-    readonly List<GameObject> scenes = new List<GameObject>();
 
-    public PanelsTests(Game game)
+    public PanelsTests(Game game) : base(game)
     {
         this.game = game;
-        Environment.SetEnvironmentVariable("MELMEREN_DATA_DIR", game.Dir);
-        UIPopupPanelManager.CloseAll();
-    }
-
-    public void Dispose()
-    {
-        foreach (GameObject go in scenes) UnityEngine.Object.DestroyImmediate(go);
-    }
-
-    static void Pump(Func<bool> until)
-    {
-        DateTime end = DateTime.Now.AddSeconds(10);
-        while (!until())
-        {
-            Assert.True(DateTime.Now < end, "timed out");
-            SceneStandIn.RunFrame();
-            Thread.Sleep(1);
-        }
-    }
-
-    // A panel's out animation lasts 0.5 s (25 frames).
-    static void Frames(int n)
-    {
-        for (int i = 0; i < n; i++) SceneStandIn.RunFrame();
-    }
-
-    T Load<T>() where T : Component
-    {
-        GameObject go = SceneStandIn.Load(typeof(T));
-        scenes.Add(go);
-        // As PhaseManager does with the scene: every panel starts hidden.
-        foreach (UIPopupPanel panel in go.GetComponentsInChildren<UIPopupPanel>(true)) panel.SetActive(false);
-        return go.GetComponent<T>();
-    }
-
-    static void Click(GameObject button)
-    {
-        button.SendMessage("OnClick");
     }
 
     // ---- main menu and result popups (PopupUI) --------------------------------------------------

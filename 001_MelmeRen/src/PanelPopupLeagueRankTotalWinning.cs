@@ -74,18 +74,6 @@ public class PanelPopupLeagueRankTotalWinning : MonoBehaviour
         labelRankNumber.text = isRanked ? CommonDefine.NumberToRankString(myInfo.Ranking) : "-";
         labelTotalWinning.text = CommonDefine.NumberToString(isRanked ? myInfo.Score : 0, true);
 
-        TimeSpan remainTime = RankManager.Instance.CurrentSeasonEndTime(RankingType.Multi) - DateTime.Now;
-        if (remainTime.TotalHours < 1)
-        {
-            labelSeasonEndRemainTime.text = Localization.instance.Get("PopupLeagueRank_LadderInfo_SeasonEndsRemainTime_Min", remainTime.Minutes);
-        }
-        else if (remainTime.TotalDays < 1)
-        {
-            labelSeasonEndRemainTime.text = Localization.instance.Get("PopupLeagueRank_LadderInfo_SeasonEndsRemainTime_Hour", remainTime.Hours);
-        }
-        else
-        {
-            labelSeasonEndRemainTime.text = Localization.instance.Get("PopupLeagueRank_LadderInfo_SeasonEndsRemainTime", remainTime.Days, remainTime.Hours);
-        }
+        labelSeasonEndRemainTime.text = UIUtility.SeasonEndsRemainTime(RankManager.Instance.CurrentSeasonEndTime(RankingType.Multi) - DateTime.Now);
     }
 }

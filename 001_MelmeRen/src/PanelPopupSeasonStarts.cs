@@ -27,14 +27,7 @@ public class PanelPopupSeasonStarts : UIPopupPanel
         for (int i = 0; i < infos.Length && i < labelAmount.Length; ++i)
             UpdateRankReward(infos[i], i);
 
-        // Minutes under an hour, hours under a day, else days and hours, as PanelRank shows it.
-        System.TimeSpan remainTime = RankManager.Instance.CurrentSeasonEndTime(RankingType.Multi) - System.DateTime.Now;
-        if (remainTime.TotalHours < 1)
-            labelSeasonEndRemainTime.text = Localization.instance.Get("PopupLeagueRank_LadderInfo_SeasonEndsRemainTime_Min", remainTime.Minutes);
-        else if (remainTime.TotalDays < 1)
-            labelSeasonEndRemainTime.text = Localization.instance.Get("PopupLeagueRank_LadderInfo_SeasonEndsRemainTime_Hour", remainTime.Hours);
-        else
-            labelSeasonEndRemainTime.text = Localization.instance.Get("PopupLeagueRank_LadderInfo_SeasonEndsRemainTime", remainTime.Days, remainTime.Hours);
+        labelSeasonEndRemainTime.text = UIUtility.SeasonEndsRemainTime(RankManager.Instance.CurrentSeasonEndTime(RankingType.Multi) - System.DateTime.Now);
     }
 
     private void OnClickFunction(GameObject go)

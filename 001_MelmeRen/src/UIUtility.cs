@@ -60,4 +60,16 @@ public static class UIUtility
 
 		return text;
 	}
+
+	/// <summary>
+	/// The league season's time left as PanelRank shows it: minutes under an hour, hours under a day, else days and hours.
+	/// </summary>
+	public static string SeasonEndsRemainTime(System.TimeSpan remainTime)
+	{
+		if (remainTime.TotalHours < 1)
+			return Localization.instance.Get("PopupLeagueRank_LadderInfo_SeasonEndsRemainTime_Min", remainTime.Minutes);
+		if (remainTime.TotalDays < 1)
+			return Localization.instance.Get("PopupLeagueRank_LadderInfo_SeasonEndsRemainTime_Hour", remainTime.Hours);
+		return Localization.instance.Get("PopupLeagueRank_LadderInfo_SeasonEndsRemainTime", remainTime.Days, remainTime.Hours);
+	}
 }
