@@ -41,7 +41,7 @@ public abstract class LoggedInGame : IDisposable
         LoadTables();
 
         Me = NewAccount(pid);
-        if (BowlingGameSystem.Instance == null) { new BowlingGameSystem(); }
+        new BowlingGameSystem();   // a fresh game system, as at the program's start
         AccountManager.Instance.SetUID(Me.UID);
         AccountManager.Instance.Login(false, 0, Me.PID, Me.Level, Me.Exp, Me.Cash, Me.Chip, Me.Ticket, 0, true, false, false, DateTime.Now);
         BeforeConnect();

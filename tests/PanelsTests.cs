@@ -288,3 +288,168 @@ public class PanelsTests : SceneTest, IClassFixture<PanelsTests.Game>
         Assert.All(shown, name => Assert.Contains(name, SlotMachineInfoManager.spriteName.Take(5)));
     }
 }
+
+// The cash shop and the chip offers, as the scene holds ShopUI and the result phase.
+[Collection("SceneStandIn")]
+public class ShopTests : SceneTest, IClassFixture<ShopTests.Game>
+{
+    public class Game : LoggedInGame
+    {
+        public Game() : base("melmeren-shop", 1611) { }
+
+        protected override void LoadTables()
+        {
+            ShopInfoManager.Instance.Load();
+            InAppManager.Instance.Init("melmeren", ShopInfoManager.Instance.GetStoreProductIds());
+        }
+    }
+
+    public ShopTests(Game game) : base(game) { }
+
+    // Each tab of the shop lists the displayed products of its own type, with price and amount.
+    [Theory]
+    [InlineData(ShopUI.State.Cash, CommonDefine.ProductType.Cash)]
+    [InlineData(ShopUI.State.Chip, CommonDefine.ProductType.Chip)]
+    [InlineData(ShopUI.State.Power, CommonDefine.ProductType.InGameItem)]
+    [InlineData(ShopUI.State.Ticket, CommonDefine.ProductType.Ticket)]
+    public void Shop_EachTabListsItsProducts(ShopUI.State tab, CommonDefine.ProductType type)
+    {
+        ShopUI shop = Load<ShopUI>();
+        typeof(ShopUI).GetMethod("Open" + tab + "Shop").Invoke(shop, null);
+        PanelShopProductSlot[] slots = shop.GetComponentsInChildren<PanelShopProductSlot>().Where(s => s.m_cashShopInfo != null).ToArray();
+        Assert.Equal(ShopInfoManager.Instance.GetCashShopInfos(type).Count(i => i.isDisplay), slots.Length);
+        Assert.NotEmpty(slots);
+        Assert.All(slots, s => Assert.Equal(type, s.m_cashShopInfo.productType));
+        Assert.All(slots, s => Assert.StartsWith("$", s.labelPrice.text));
+        Assert.All(slots, s => Assert.Equal(CommonDefine.NumberToString(ShopInfoManager.Instance.GetPackageItemInfo(s.m_cashShopInfo.packageItemID).amount),
+            s.amountInfos[0].labelOneLineOfferAmount.text));
+    }
+
+    // After a loss the save-your-chips refill is offered for the entry fee until the day's refill
+    // purchases reach the limit.
+    [Theory]
+    [InlineData(0, true)]
+    [InlineData(3, false)]
+    public void SaveYourChips_OfferedAfterALossUnderTheLimit(int bought, bool offered)
+    {
+        PopupUI popup = Load<PopupUI>();
+        Load<ShopUI>();
+        PhaseGameResult phase = Load<PhaseGameResult>();
+        var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+        typeof(BowlingGameSystem).GetField("m_lastGameWinnerPID", flags).SetValue(BowlingGameSystem.Instance, 1612);
+        typeof(BowlingGameSystem).GetField("m_currentGameEntryChip", flags).SetValue(BowlingGameSystem.Instance, 100L);
+        ShopManager.Instance.SetPurchaseCount(601, bought);
+        try
+        {
+            typeof(PhaseGameResult).GetMethod("RefillCheck", flags).Invoke(phase, null);
+            Assert.Equal(offered, popup.panelPopupSaveYourChips._activeSelf);
+            if (offered)
+            {
+                Assert.Equal("100", popup.panelPopupSaveYourChips.labelChip.text);
+                Click(popup.panelPopupSaveYourChips.btnSaveNow);
+                Pump(() => popup.panelPopupFail._activeSelf);
+                Assert.True(popup.panelPopupSaveYourChips._activeSelf);
+            }
+        }
+        finally
+        {
+            ShopManager.Instance.SetPurchaseCount(601, 0);
+            typeof(BowlingGameSystem).GetField("m_lastGameWinnerPID", flags).SetValue(BowlingGameSystem.Instance, 0);
+        }
+    }
+}
+
+// The tutorials, the Facebook login from the main menu and quitting, as the scene holds their screens.
+[Collection("SceneStandIn")]
+public class MiscTests : SceneTest, IClassFixture<MiscTests.Game>
+{
+    public class Game : LoggedInGame
+    {
+        public Game() : base("melmeren-misc", 1621) { }
+
+        protected override void LoadTables()
+        {
+            ShopInfoManager.Instance.Load();
+            EquipmentInfoManager.Instance.Load();
+        }
+    }
+
+    readonly Game game;
+
+    public MiscTests(Game game) : base(game)
+    {
+        this.game = game;
+    }
+
+    // The first game's tutorial: its OK shows only after a delay, and closes it.
+    [Fact]
+    public void Tutorial_OkShowsLateAndCloses()
+    {
+        GameUI ui = Load<GameUI>();
+        ui.PlayTutorial();
+        PanelTutorial tutorial = Assert.IsType<PanelTutorial>(ui.panelTutorial);
+        Frames(2);
+        Assert.False(tutorial.btnOk.activeSelf);
+        Frames(230);
+        Assert.True(tutorial.btnOk.activeSelf);
+        Click(tutorial.btnOk);
+        Frames(30);
+        Assert.False(tutorial._activeSelf);
+    }
+
+    // In a game, an owned ball chosen in the change popup is equipped by the server's answer, and the popup closes.
+    [Fact]
+    public void ChangeBall_SelectedBallIsEquipped()
+    {
+        Load<DownloadAssetManager>();
+        lock (game.Host.Web.Accounts) { game.Me.Balls[2] = false; }
+        EquipmentManager.Instance.AddBall(2);
+        PanelPopupChangeBall popup = Load<PanelPopupChangeBall>();
+        UIPopupPanelManager.PlayPopup(popup);
+        Frames(2);
+        Click(popup.GetComponentsInChildren<PanelPopupChangeBallSlot>().First(s => s.name == "002").btnSelect);
+        Pump(() => EquipmentManager.Instance.CurrentBallId == 2);
+        Frames(30);
+        Assert.False(popup._activeSelf);
+    }
+
+    // The main menu's Facebook-login ad: a login through btnLogin pays the login reward and closes the ad.
+    [Fact]
+    public void FacebookLoginAd_LoginPaysAndCloses()
+    {
+        PopupUI popup = Load<PopupUI>();
+        long chips = AccountManager.Instance.Chip;
+        popup.OpenFacebookLoginAd();
+        Click(popup.panelFacebookLoginAd.btnLogin);
+        Pump(() => AccountManager.Instance.IsFacebookLogin && AccountManager.Instance.Chip == chips + 1000);
+        Frames(30);
+        Assert.False(popup.panelFacebookLoginAd._activeSelf);
+    }
+
+    // A result's Twitter post must lack the screenshot post's marker, or the share reward is never claimed.
+    [Fact]
+    public void TwitterShare_ResultPostsLackTheScreenshotMarker()
+    {
+        foreach (string key in new[] { "SNSFeed_Description_SingleResult", "SNSFeed_Description_GameResultNormal", "SNSFeed_Description_GameResultWinningStreak" })
+            Assert.DoesNotContain(TwitterPostScreenShot.m_postTextParts, Localization.instance.Get(key, "Rookie Lanes", 80, 2) + Localization.instance.Get("TwitterPost_Suffix"));
+    }
+
+    // The back key on the main menu asks to quit; No keeps the game.
+    [Fact]
+    public void Quit_BackKeyOnTheMenuAsks()
+    {
+        PopupUI popup = Load<PopupUI>();
+        Load<ShopUI>();
+        Load<ChallengeUI>();
+        PhaseMainmenu menu = Load<PhaseMainmenu>();
+        UIPopupPanelManager.Play(menu.panelMainMenu);
+        Frames(30);
+        Input.PressKey(KeyCode.Escape);
+        Frames(1);
+        PanelPopupFail fail = popup.panelPopupFail;
+        Assert.True(fail._activeSelf && fail.objQuitGame.activeSelf && fail.btnYes.activeSelf);
+        Click(fail.btnNo);
+        Frames(30);
+        Assert.False(fail._activeSelf);
+    }
+}

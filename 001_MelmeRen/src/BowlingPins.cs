@@ -86,7 +86,8 @@ public class BowlingPins : MonoBehaviourObject
 	{
 		MakePins();
 
-		if (isResetFrame)
+		// The last frame racks again once every pin is down (after its strike or spare).
+		if (isResetFrame || System.Array.IndexOf(m_pinStates, true) < 0)
 		{
 			bool[] pinStates = new bool[BowlingDefine.defaultPinCount];
 			foreach (int number in pinSets[m_pinSetId])

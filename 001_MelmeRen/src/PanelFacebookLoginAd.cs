@@ -23,6 +23,7 @@ public class PanelFacebookLoginAd : UIPopupPanel
 		} else {
 			UIEventListener.Get(btnLoginNoReward).onClick = OnClickFunction;
 		}
+		UIEventListener.Get(gameObject).onClick = go => Out();    // the scene's close: a touch on the panel
 	}
 	
 	// OnIn

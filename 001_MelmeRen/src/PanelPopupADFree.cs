@@ -12,6 +12,7 @@ public class PanelPopupADFree : UIPopupPanel
 	void Awake()
 	{
 		UIEventListener.Get(btnBuy).onClick = OnClickFunction;
+		UIEventListener.Get(gameObject).onClick = go => Out();    // the scene's close: a touch on the panel
 	}
 
 	void OnEnable()

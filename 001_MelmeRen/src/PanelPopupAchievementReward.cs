@@ -43,6 +43,7 @@ public class PanelPopupAchievementReward : UIPopupPanel
 	{
 		UIEventListener.Get(btnFBShare).onClick = OnClickFunction;
 		UIEventListener.Get(btnTWShare).onClick = OnClickFunction;
+		UIEventListener.Get(gameObject).onClick = go => Out();	// The scene's close: a touch on the panel.
 		
 		m_info = AchievementUI.Instance.CurrentPopupAchievementInfo;
 		

@@ -24,6 +24,7 @@ public class PanelPopupBallUnlocked : UIPopupPanel
 		if(isFirstCall)
 		{
 			UIEventListener.Get(btnGoShop).onClick = OnClickFunction;
+			UIEventListener.Get(gameObject).onClick = go => Out();    // the scene's close: a touch on the panel
 		}
 		
 		// Infos must be supplied with SetBallShopProductInfoList before the popup opens, or it

@@ -46,6 +46,7 @@ public class PanelPopupChipsNeeded : UIPopupPanel
     private void Awake()
     {
         UIEventListener.Get(btnInviteFriend).onClick = OnClickFunction;
+        UIEventListener.Get(gameObject).onClick = go => Out();    // the scene's close: a touch on the panel
     }
 
     /// <summary>

@@ -49,6 +49,7 @@ public class PanelPopupFriendProfile : UIPopupPanel
         if (isFirstCall)
         {
             UIEventListener.Get(btnAddFriend).onClick = OnClickFunction;
+            UIEventListener.Get(gameObject).onClick = go => Out();    // the scene's close: a touch on the panel
         }
 
         UpdateProfile();

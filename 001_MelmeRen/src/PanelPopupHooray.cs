@@ -47,6 +47,10 @@ public class PanelPopupHooray : UIPopupPanel
         }
 
         labelCost.text = Localization.instance.Get("PopupHooray_CostValue", m_costValue);
+
+        // The scene's close: a touch on the panel.
+        if (isFirstCall)
+            UIEventListener.Get(gameObject).onClick = go => Out();
     }
 
     //##############################################################################################################

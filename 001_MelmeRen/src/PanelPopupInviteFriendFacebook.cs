@@ -47,6 +47,7 @@ public class PanelPopupInviteFriendFacebook : UIPopupPanel
 	{
 		UIEventListener.Get(btnSelectAll).onClick = OnClickFunction;
 		UIEventListener.Get(btnInvite).onClick = OnClickFunction;
+		UIEventListener.Get(gameObject).onClick = go => Out();	// the scene's close: a touch on the panel
 		
 		if(isFirstCall){
 			rewardOriginalSlot.SetActive(false);

@@ -20,6 +20,7 @@ public class PanelPopupLevelLeft : UIPopupPanel
 
 	protected override void OnIn(bool isFirstCall)
 	{
+		UIEventListener.Get(gameObject).onClick = go => Out();    // the scene's close: a touch on the panel
 		// Level gap is how many levels remain until the next bonus level, for example level 8 with
 		// bonus at 10 gives 2.
 		int nextBonusRewardLevel = AccountInfoManager.Instance.GetNextBonusRewardLevel(AccountManager.Instance.Level);

@@ -36,6 +36,7 @@ public class PanelPopupLevelUp : UIPopupPanel
 		// so the handler is not added twice.
 		UIEventListener.Get(btnFBShare).onClick = OnClickFunction;
 		UIEventListener.Get(btnTWShare).onClick = OnClickFunction;
+		UIEventListener.Get(gameObject).onClick = go => Out();    // the scene's close: a touch on the panel
 
 		labelLevel.text = AccountManager.Instance.Level.ToString();
 

@@ -79,6 +79,7 @@ public class PanelPopupMyProfile : UIPopupPanel
         UIEventListener.Get(btnGameCenter).onClick = OnClickFunction;
         UIEventListener.Get(btnGrade).onClick = OnClickFunction;
         UIEventListener.Get(btnAchievement).onClick = OnClickFunction;
+        UIEventListener.Get(gameObject).onClick = go => Out();    // the scene's close: a touch on the panel
     }
 
     /// <summary>

@@ -14,6 +14,7 @@ public class PanelPopupPause : UIPopupPanel
     void Awake()
     {
         UIEventListener.Get(btnLeaveGame).onClick = OnClickFunction;
+        UIEventListener.Get(gameObject).onClick = go => Out();    // the scene's resume: a touch on the panel
     }
 
     public void SetLeaveGameDelegate(LeaveGameDelegate leaveGameDelegate)

@@ -120,6 +120,7 @@ public class PanelPopupRewardCenter : UIPopupPanel
         UIEventListener.Get(btnFacebookLogin).onClick = OnClickFunction;
         UIEventListener.Get(btnSelectAll).onClick = OnClickFunction;
         UIEventListener.Get(btnInvite).onClick = OnClickFunction;
+        UIEventListener.Get(gameObject).onClick = go => Out();    // the scene's close: a touch on the panel
 
         // The template slots stay in the scene as clone sources and are hidden once so only
         // instantiated copies are shown.

@@ -14,6 +14,7 @@ public class PanelPopupSaveYourChips : UIPopupPanel
     private void Awake()
     {
         UIEventListener.Get(btnSaveNow).onClick = OnClickFunction;
+        UIEventListener.Get(gameObject).onClick = go => Out();    // the scene's close: a touch on the panel
     }
 
     /// <summary>

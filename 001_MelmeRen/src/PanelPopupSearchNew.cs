@@ -30,6 +30,7 @@ public class PanelPopupSearchNew : UIPopupPanel
     private void Awake()
     {
         UIEventListener.Get(btnSearch).onClick = OnClickFunction;
+        UIEventListener.Get(gameObject).onClick = go => Out();    // the scene's close: a touch on the panel
 
         searchUserOriginalSlot.SetActive(false);
         nowSearchingSlot.SetActive(false);

@@ -34,6 +34,14 @@ public class PhaseBase : MonoBehaviourObject
 	public void LeavePhase()
 	{
 		OnLeave();
+		// Panels the phase still shows go out with it, so their popup levels close.
+		foreach (UIPopupPanel panel in GetComponentsInChildren<UIPopupPanel>())
+		{
+			if (panel.popupLevel >= 0)
+			{
+				panel.OutNow();
+			}
+		}
 		SetActive(false);
 	}
 

@@ -121,6 +121,12 @@ public class PhaseMainmenu : PhaseBase
 
 		UpdateShopOpen();
 		UpdatePlayWithFriend(false);
+
+		// The back key on the menu itself asks to quit.
+		if (panelMainMenu.IsFocus && !UIPopupPanelManager.IsActiveInputDefence && InputHelper.IsPressedBackButton)
+		{
+			PopupUI.Instance.OpenQuitGame(OnQuitGame);
+		}
 	}
 
 	private void UpdateState()

@@ -122,13 +122,15 @@ public class UIPopupPanel : MonoBehaviourObject
 
 	void Update()
 	{
+		// A panel going out is no longer updated (PanelChallengeAccept closes itself on accept and
+		// would otherwise take the cleared challenge for one answered elsewhere).
 		if (m_isOuting)
 		{
 			if (!IsAnimationPlaying(outAnimationName))
 			{
 				EndOut();
-				return;
 			}
+			return;
 		}
 		else if (m_isIning && !IsAnimationPlaying(inAnimationName))
 		{

@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK for Unity (FB, FB.Canvas, FBResult, FBScreen, FacebookDelegate, Facebook.HttpMethod): no network; not logged in until FB.Login, after which it answers for a user of its own with a few friends of its own; Canvas payments are never paid.
+// Stand-in for the Facebook SDK for Unity (FB, FB.Canvas, FBResult, FBScreen, FacebookDelegate, Facebook.HttpMethod): no network; not logged in until FB.Login (kept on the device for later runs, as the SDK keeps its token), after which it answers for a user of its own with a few friends of its own; Canvas payments are never paid.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -53,6 +53,7 @@ public static class FB
         new User("100000000000005", "Dan Friend", null, false),
         new User("100000000000006", "Eve Friend", null, false),
     };
+    const string SessionKey = "FB.session";
     static bool s_isLoggedIn;
     static int s_requestCount;
 
@@ -62,13 +63,16 @@ public static class FB
 
     public static void Init(Action onInitComplete, Action<bool> onHideUnity)
     {
+        // As the SDK does with its cached token, a login from an earlier run on this device is still logged in.
+        if (PlayerPrefs.GetInt(SessionKey) == 1)
+            s_isLoggedIn = true;
         Answer(onInitComplete);
     }
 
     // The user accepts the login dialog.
     public static void Login(string scope, FacebookDelegate callback)
     {
-        PluginCallbacks.Post(() => s_isLoggedIn = true);
+        PluginCallbacks.Post(() => { s_isLoggedIn = true; PlayerPrefs.SetInt(SessionKey, 1); });
         Answer(callback, null, MiniJSON.Json.Serialize(new Dictionary<string, object> { { "is_logged_in", true }, { "user_id", s_me.id } }));
     }
 

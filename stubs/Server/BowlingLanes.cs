@@ -382,7 +382,7 @@ namespace StandIn.Server
             long type = mission.Num("MissionType");
             bool strike = frame[frame.Count - 1].Clear && (frame.Count == 1 || frame[frame.Count - 2].Clear);
             bool spare = frame[frame.Count - 1].Clear && !strike;
-            if ((type == 1 && strike) || (type == 2 && spare))
+            if (((type == 1 && strike) || (type == 2 && spare)) && seat.Player.MissionProgress < mission.Num("Value"))
             {
                 seat.Player.MissionProgress++;
                 bool done = seat.Player.MissionProgress == mission.Num("Value");

@@ -139,16 +139,25 @@ namespace UnityEngine
         }
     }
 
-    // A perspective camera of 60 degrees looking along its forward, over the Screen's size.
+    // A perspective camera of 60 degrees looking along its forward, over the Screen's size; an orthographic one (NGUI's)
+    // sees orthographicSize units up and down from its centre.
     public class Camera : Behaviour
     {
+        public bool orthographic;
+        public float orthographicSize = 1f;
+
         Vector3 View(Vector3 p)
         {
             float tan = (float)System.Math.Tan(30 * Mathf.Deg2Rad), aspect = (float)Screen.width / Screen.height;
             return new Vector3((2 * p.x / Screen.width - 1) * tan * aspect, (2 * p.y / Screen.height - 1) * tan, 1);
         }
 
-        public Vector3 ScreenToWorldPoint(Vector3 p) { return transform.position + transform.rotation * (View(p) * p.z); }
+        public Vector3 ScreenToWorldPoint(Vector3 p)
+        {
+            if (!orthographic) return transform.position + transform.rotation * (View(p) * p.z);
+            float size = orthographicSize, aspect = (float)Screen.width / Screen.height;
+            return transform.position + transform.rotation * new Vector3((2 * p.x / Screen.width - 1) * size * aspect, (2 * p.y / Screen.height - 1) * size, p.z);
+        }
         public Ray ScreenPointToRay(Vector3 p) { return new Ray(transform.position, transform.rotation * View(p)); }
     }
 
