@@ -21,6 +21,7 @@ public class PanelsTests : SceneTest, IClassFixture<PanelsTests.Game>
         {
             ShopInfoManager.Instance.Load();
             SlotMachineInfoManager.Instance.Load();
+            EquipmentInfoManager.Instance.Load();
             InAppManager.Instance.Init("melmeren", ShopInfoManager.Instance.GetStoreProductIds());
         }
     }
@@ -291,20 +292,9 @@ public class PanelsTests : SceneTest, IClassFixture<PanelsTests.Game>
 
 // The cash shop and the chip offers, as the scene holds ShopUI and the result phase.
 [Collection("SceneStandIn")]
-public class ShopTests : SceneTest, IClassFixture<ShopTests.Game>
+public class ShopTests : SceneTest, IClassFixture<PanelsTests.Game>
 {
-    public class Game : LoggedInGame
-    {
-        public Game() : base("melmeren-shop", 1611) { }
-
-        protected override void LoadTables()
-        {
-            ShopInfoManager.Instance.Load();
-            InAppManager.Instance.Init("melmeren", ShopInfoManager.Instance.GetStoreProductIds());
-        }
-    }
-
-    public ShopTests(Game game) : base(game) { }
+    public ShopTests(PanelsTests.Game game) : base(game) { }
 
     // Each tab of the shop lists the displayed products of its own type, with price and amount.
     [Theory]
@@ -361,22 +351,11 @@ public class ShopTests : SceneTest, IClassFixture<ShopTests.Game>
 
 // The tutorials, the Facebook login from the main menu and quitting, as the scene holds their screens.
 [Collection("SceneStandIn")]
-public class MiscTests : SceneTest, IClassFixture<MiscTests.Game>
+public class MiscTests : SceneTest, IClassFixture<PanelsTests.Game>
 {
-    public class Game : LoggedInGame
-    {
-        public Game() : base("melmeren-misc", 1621) { }
+    readonly PanelsTests.Game game;
 
-        protected override void LoadTables()
-        {
-            ShopInfoManager.Instance.Load();
-            EquipmentInfoManager.Instance.Load();
-        }
-    }
-
-    readonly Game game;
-
-    public MiscTests(Game game) : base(game)
+    public MiscTests(PanelsTests.Game game) : base(game)
     {
         this.game = game;
     }

@@ -95,32 +95,24 @@ namespace UnityEngine
                 }
                 if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { if (v == null) f.SetValue(c, Activator.CreateInstance(ft)); continue; }
                 if (ft == typeof(string)) { if (v == null) f.SetValue(c, ""); continue; }
+                // The scene's line for this field: keyed by an owner up the tree ("Owner.a.b.field"), else by its own type.
+                string line = OwnedField(c, f.Name);
                 if (ft.IsEnum || ft.IsPrimitive)
                 {
-                    // "Owner.object.field = Name": the value the scene set on the object's component (an enum, a bool or a number).
-                    string ev = null;
-                    // The owner may be further up: its key then names each object on the way down ("Owner.a.b.field").
-                    string path = c.gameObject.name + "." + f.Name;
-                    for (Transform t = c.transform.parent; t != null && ev == null; path = t.gameObject.name + "." + path, t = t.parent)
-                        foreach (Component pc in t.gameObject.components) ev = ev ?? SceneField(pc.GetType(), path);
-                    ev = ev ?? SceneField(c.GetType(), f.Name);
-                    if (ev != null && ev.StartsWith("=")) f.SetValue(c, ft.IsEnum ? Enum.Parse(ft, ev.Substring(1).Trim()) : Convert.ChangeType(ev.Substring(1).Trim(), ft, System.Globalization.CultureInfo.InvariantCulture));
+                    // "= Name": the value the scene set (an enum, a bool or a number).
+                    if (line != null && line.StartsWith("=")) f.SetValue(c, SceneValue(ft, line));
                     continue;
                 }
                 if ((v as Object) != null) continue;
-                Type carries = null;
-                Transform p = c.transform.parent;
-                if (p != null) foreach (Component pc in p.gameObject.components) { carries = carries ?? FieldComponent(pc.GetType(), c.gameObject.name + "." + f.Name); }
-                object w = Child(c, f.Name, ft, chain, carries ?? FieldComponent(c.GetType(), f.Name));
-                // "Type.field = X,Y,Z": where the scene put a Transform field's object (local position).
-                string at = SceneField(c.GetType(), f.Name);
-                if (w is Transform tw && at != null && at.StartsWith("=") && at.Contains(','))
+                object w = Child(c, f.Name, ft, chain, ComponentType(line));
+                // "= X,Y,Z": where the scene put a Transform field's object (local position).
+                if (w is Transform tw && line != null && line.StartsWith("=") && line.Contains(','))
                 {
-                    float[] xyz = at.Substring(1).Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                    float[] xyz = line.Substring(1).Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
                     tw.localPosition = new Vector3(xyz[0], xyz[1], xyz[2]);
                 }
-                // "Type.field : Component beside": the scene put the field's object beside its owner, not inside it.
-                if (w is Component wc && at != null && at.EndsWith(" beside")) wc.transform.parent = c.transform.parent;
+                // ": Component beside": the scene put the field's object beside its owner, not inside it.
+                if (w is Component wc && line != null && line.EndsWith(" beside")) wc.transform.parent = c.transform.parent;
                 if (w != null) f.SetValue(c, w);
             }
         }
@@ -157,7 +149,7 @@ namespace UnityEngine
                 object o = Activator.CreateInstance(et);
                 foreach (FieldInfo f in et.GetFields(BindingFlags.Instance | BindingFlags.Public))
                     if (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) f.SetValue(o, Child(c, name + "." + f.Name, f.FieldType, chain));
-                    else if (f.FieldType.IsEnum && SceneField(c.GetType(), name + "." + f.Name) is string ev && ev.StartsWith("=")) f.SetValue(o, Enum.Parse(f.FieldType, ev.Substring(1).Trim()));
+                    else if (f.FieldType.IsEnum && SceneField(c.GetType(), name + "." + f.Name) is string ev && ev.StartsWith("=")) f.SetValue(o, SceneValue(f.FieldType, ev));
                 return o;
             }
             return et.IsValueType ? Activator.CreateInstance(et) : et == typeof(string) ? "" : null;
@@ -194,11 +186,25 @@ namespace UnityEngine
             return v != null && v.StartsWith("=") && int.TryParse(v.Substring(1).Trim(), out n) ? n : 0;
         }
 
-        static Type FieldComponent(Type t, string field)
+        static string OwnedField(Component c, string field)
         {
-            string v = SceneField(t, field);
-            if (v == null || !v.StartsWith(":")) return null;
-            string name = v.Substring(1).Trim().Split(' ')[0];
+            string path = c.gameObject.name + "." + field;
+            for (Transform t = c.transform.parent; t != null; path = t.gameObject.name + "." + path, t = t.parent)
+                foreach (Component pc in t.gameObject.components)
+                    if (SceneField(pc.GetType(), path) is string v) return v;
+            return SceneField(c.GetType(), field);
+        }
+
+        static object SceneValue(Type t, string line)
+        {
+            string v = line.Substring(1).Trim();
+            return t.IsEnum ? Enum.Parse(t, v) : Convert.ChangeType(v, t, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        static Type ComponentType(string line)
+        {
+            if (line == null || !line.StartsWith(":")) return null;
+            string name = line.Substring(1).Trim().Split(' ')[0];
             return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(x => x != null);
         }
 
