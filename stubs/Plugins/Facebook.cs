@@ -43,16 +43,19 @@ public static class FB
         public User(string _id, string _name, string _email, bool _installed) { id = _id; name = _name; email = _email; installed = _installed; }
     }
 
-    // The stand-in's own user, then that user's friends (installed = they play the game too).
-    static readonly User s_me = new User("100000000000001", "Facebook User", "fbuser@example.com", true);
-    static readonly User[] s_friends =
+    // The stand-in's users, friends of each other (installed = they play the game too). This device logs in as the one
+    // MELMEREN_FACEBOOK_USER names (so that two Players are two Facebook users), by default the first.
+    static readonly User[] s_users =
     {
+        new User("100000000000001", "Facebook User", "fbuser@example.com", true),
         new User("100000000000002", "Ann Friend", null, true),
         new User("100000000000003", "Ben Friend", null, true),
         new User("100000000000004", "Cid Friend", null, false),
         new User("100000000000005", "Dan Friend", null, false),
         new User("100000000000006", "Eve Friend", null, false),
     };
+    static readonly User s_me = s_users.FirstOrDefault(u => u.id == Environment.GetEnvironmentVariable("MELMEREN_FACEBOOK_USER")) ?? s_users[0];
+    static readonly User[] s_friends = s_users.Where(u => u != s_me).ToArray();
     const string SessionKey = "FB.session";
     static bool s_isLoggedIn;
     static int s_requestCount;
