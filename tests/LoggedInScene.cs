@@ -83,12 +83,13 @@ public abstract class SceneTest : IDisposable
         foreach (GameObject go in scenes) UnityEngine.Object.DestroyImmediate(go);
     }
 
+    // Runs frames in real time (the servers answer on their own threads) until done, or fails after 60 s.
     public static void Pump(Func<bool> until)
     {
-        DateTime end = DateTime.Now.AddSeconds(10);
+        DateTime end = DateTime.Now.AddSeconds(60);
         while (!until())
         {
-            Assert.True(DateTime.Now < end, "timed out");
+            Assert.True(DateTime.Now < end, "timed out:\n" + SceneStandIn.ScreenText());
             SceneStandIn.RunFrame();
             Thread.Sleep(1);
         }

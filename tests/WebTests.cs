@@ -5,6 +5,7 @@ using System.Threading;
 using StandIn.Server;
 using UnityEngine;
 using Xunit;
+using static SceneTest;
 
 // The web jobs through the start scene and the stand-in web server: the title (version check, patch,
 // registration, login, notices, gift box), the ball and pin shop over BKApi, and the rules they rest on.
@@ -26,18 +27,6 @@ public class WebTests : IDisposable
         UIPopupPanelManager.CloseAll();
         BKNetwork.Instance.Disconnect();
         host.Stop();
-    }
-
-    // Runs frames in real time (the servers answer on their own threads) until done, or fails after 20 s.
-    static void Pump(Func<bool> done)
-    {
-        DateTime end = DateTime.Now.AddSeconds(20);
-        while (!done())
-        {
-            Assert.True(DateTime.Now < end, "timed out:\n" + SceneStandIn.ScreenText());
-            SceneStandIn.RunFrame();
-            Thread.Sleep(2);
-        }
     }
 
     static bool Click(string path)
