@@ -24,6 +24,7 @@ public class PanelPopupChangeBall : UIPopupPanel
 	{
 		UIEventListener.Get(btnBall.gameObject).onClick = OnClickFunction;
 		UIEventListener.Get(btnPin.gameObject).onClick = OnClickFunction;
+		UIEventListener.Get(gameObject).onClick = go => Out();	// the scene's close: a touch on the panel
 	}
 	
 	protected override void OnIn(bool isFirstCall)

@@ -39,6 +39,7 @@ public class PanelPopupLeagueRank : UIPopupPanel
 	{
 		UIEventListener.Get(btnTapTotalWinning).onClick = OnClickFunction;
 		UIEventListener.Get(btnTapSingle).onClick = OnClickFunction;
+		UIEventListener.Get(gameObject).onClick = go => PopupUI.Instance.CloseLeagueRank();	// the scene's close: a touch on the panel
 	}
 	
 	

@@ -144,7 +144,7 @@ public class StageInfoManager
                     if (xmlReader.tagName == "TrickshotID" && xmlReader.isOpeningTag)
                         isTrickshotStage = Convert.ToInt32(xmlReader.content) == 0 ? false : true;
 
-                    if (xmlReader.tagName == "ISQuestionBox " && xmlReader.isOpeningTag)
+                    if (xmlReader.tagName == "ISQuestionBox" && xmlReader.isOpeningTag)
                         isExistQuestion = Convert.ToInt32(xmlReader.content) == 0 ? false : true;
 
                     if (xmlReader.tagName == "CanPrePay" && xmlReader.isOpeningTag)

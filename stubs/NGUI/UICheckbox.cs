@@ -6,6 +6,9 @@ public class UICheckbox : MonoBehaviour
 {
     public Action<bool> onStateChange;
 
+    /// <summary>The group: checking one checkbox unchecks the others with the same root (under it or beside it).</summary>
+    public Transform radioButtonRoot;
+
     bool mChecked;
 
     public bool isChecked
@@ -14,6 +17,9 @@ public class UICheckbox : MonoBehaviour
         set
         {
             if (mChecked == value) return;
+            if (value && radioButtonRoot != null)
+                foreach (UICheckbox cb in (radioButtonRoot.parent ?? radioButtonRoot).GetComponentsInChildren<UICheckbox>(true))
+                    if (cb != this && cb.radioButtonRoot == radioButtonRoot) cb.isChecked = false;
             mChecked = value;
             if (onStateChange != null) onStateChange(value);
         }
@@ -21,6 +27,7 @@ public class UICheckbox : MonoBehaviour
 
     void OnClick()
     {
-        if (enabled) isChecked = !isChecked;
+        // A click on the checked member of a group changes nothing.
+        if (enabled && !(mChecked && radioButtonRoot != null)) isChecked = !isChecked;
     }
 }

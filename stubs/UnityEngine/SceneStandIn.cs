@@ -104,6 +104,12 @@ namespace UnityEngine
                     continue;
                 }
                 if ((v as Object) != null) continue;
+                // "= Name": a Transform field points at the nearest object so named up the tree (a group's root).
+                if (ft == typeof(Transform) && line != null && line.StartsWith("=") && !line.Contains(','))
+                {
+                    f.SetValue(c, Named(c.transform, line.Substring(1).Trim()));
+                    continue;
+                }
                 object w = Child(c, f.Name, ft, chain, ComponentType(line));
                 // "= X,Y,Z": where the scene put a Transform field's object (local position).
                 if (w is Transform tw && line != null && line.StartsWith("=") && line.Contains(','))
@@ -137,6 +143,17 @@ namespace UnityEngine
             Wire(nc, chain);
             chain.RemoveAt(chain.Count - 1);
             return ft == typeof(GameObject) ? (object)child : nc;
+        }
+
+        // The object so named nearest up the tree: the object itself, an ancestor or a child of one.
+        static Transform Named(Transform from, string name)
+        {
+            for (Transform t = from; t != null; t = t.parent)
+            {
+                if (t.name == name) return t;
+                foreach (Transform child in t) if (child.name == name) return child;
+            }
+            return null;
         }
 
         // An element of an array the scene data sizes: objects as a field would get, placeholders for art, defaults.
