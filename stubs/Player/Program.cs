@@ -1,5 +1,6 @@
 // The host's part (Unity's player is not here): loads the first scene and runs frames.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
@@ -13,22 +14,24 @@ namespace StandIn.Player
     {
         public static int Main(string[] args)
         {
-            string web = null, start = "PhaseManager";
+            string web = null;
+            // Each start type is a root of the scene, as a test scene held the game's root and its overlay side by side.
+            var start = new List<Type>();
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--web" && i + 1 < args.Length) web = args[++i];
-                else start = args[i];
+                else if (Assembly.Load("MelmeRen").GetType(args[i]) is Type t) start.Add(t);
+                else
+                {
+                    Console.Error.WriteLine("usage: Player [--web URL] [ComponentTypeName...]  (no type '" + args[i] + "' in the game)");
+                    return 1;
+                }
             }
-            Type startType = Assembly.Load("MelmeRen").GetType(start);
-            if (startType == null)
-            {
-                Console.Error.WriteLine("usage: Player [--web URL] [ComponentTypeName]  (no type '" + start + "' in the game)");
-                return 1;
-            }
+            if (start.Count == 0) start.Add(Assembly.Load("MelmeRen").GetType("PhaseManager"));
             ServerHost host = web == null ? ServerHost.Start() : null;
             // The game's first web address.
             Environment.SetEnvironmentVariable("MELMEREN_WEB_URL", web ?? host.WebUrl);
-            SceneStandIn.Load(startType);
+            foreach (Type t in start) SceneStandIn.Load(t);
             try { Run(); }
             finally { host?.Stop(); }
             return 0;
@@ -57,6 +60,8 @@ namespace StandIn.Player
                     case "frames": Frames(int.Parse(w[1]), false); break;
                     case "wait": Frames((int)Math.Round(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture) / SceneStandIn.FrameTime), true); break;
                     case "click":
+                        // With no active object of that name, the OnGUI button of that text (a line break written \n).
+                        if (w.Length > 1 && GameObject.Find(w[1]) == null && GUIClick(line.Trim().Substring(5).Trim().Replace("\\n", "\n"))) break;
                         // As NGUI's camera does for a touch: press, release, click.
                         if (Target(w) is GameObject b) { b.SendMessage("OnPress", true); b.SendMessage("OnPress", false); b.SendMessage("OnClick"); }
                         break;
@@ -72,6 +77,18 @@ namespace StandIn.Player
                     default: Console.WriteLine("unknown command: " + line); break;
                 }
             }
+        }
+
+        // The button answers in the next frame's OnGUI pass and the pass after shows what it changed; false when no
+        // button showed that text.
+        static bool GUIClick(string text)
+        {
+            GUI.clicked = text;
+            Frames(1, false);
+            bool hit = GUI.clicked == null;
+            GUI.clicked = null;
+            if (hit) Frames(1, false);
+            return hit;
         }
 
         static GameObject Target(string[] w)

@@ -43,9 +43,13 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
+        // The downloaded body: the bundle's path, then the names it holds when it lists them.
+        internal string[] names;
+
         // A bundle's asset: "audio" is a clip, stage art and "_icon" are textures, anything else a prefab.
         public Object Load(string name)
         {
+            if (names.Length > 1 && !names.Contains(name)) return null;
             if (name == "audio") return new AudioClip { name = name };
             if (name == "bar" || name == "smallbar" || name == "emblem" || name.EndsWith("_icon")) return new Texture2D { name = name };
             return new GameObject(name, false) { standIn = true };

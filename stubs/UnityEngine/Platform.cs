@@ -156,10 +156,23 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Set(key, value); }
     }
 
+    // Immediate-mode GUI: the button whose text the host clicked answers true in the next OnGUI pass; the last pass's
+    // labels show on the screen.
     public static class GUI
     {
         public static Matrix4x4 matrix = Matrix4x4.identity;
-        public static bool Button(Rect position, string text) { return false; }
-        public static void Label(Rect position, string text) { }
+        internal static readonly List<string> labels = new List<string>();
+
+        /// <summary>Host: the text of the button clicked for the next OnGUI pass; null once a button answered.</summary>
+        public static string clicked;
+
+        public static bool Button(Rect position, string text)
+        {
+            if (text != clicked) return false;
+            clicked = null;
+            return true;
+        }
+
+        public static void Label(Rect position, string text) { labels.Add(text); }
     }
 }

@@ -420,6 +420,8 @@ namespace UnityEngine
             StepCoroutines(false);
             foreach (Behaviour b in Running()) b.EngineUpdate();
             Each("LateUpdate", b => b.started);
+            GUI.labels.Clear();
+            Each("OnGUI", b => b.started);
             StepCoroutines(true);
             foreach (Object o in destroyQueue.ToList()) DestroyNow(o);
             destroyQueue.Clear();
@@ -449,11 +451,12 @@ namespace UnityEngine
 
         // ---- the renderer stand-in -------------------------------------------------------------
 
-        /// <summary>The screen: the active tree, with each component's text, spriteName and mainTexture.</summary>
+        /// <summary>The screen: the active tree, with each component's text, spriteName and mainTexture, then the OnGUI labels.</summary>
         public static string ScreenText()
         {
             var sb = new StringBuilder();
             foreach (GameObject r in roots.ToList()) Print(r, 0, sb);
+            foreach (string l in GUI.labels) sb.Append("GUI.Label text=\"").Append(l).Append("\"\n");
             return sb.ToString();
         }
 

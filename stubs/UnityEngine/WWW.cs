@@ -51,7 +51,7 @@ namespace UnityEngine
         public byte[] bytes { get { return isDone && m_bytes != null ? m_bytes : new byte[0]; } }
         public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
         public Texture2D texture { get { return isDone && m_error == null ? new Texture2D { name = System.IO.Path.GetFileName(url) } : null; } }
-        public AssetBundle assetBundle { get { return bundle && isDone && m_error == null ? new AssetBundle() : null; } }
+        public AssetBundle assetBundle { get { return bundle && isDone && m_error == null ? new AssetBundle { names = text.Split('\n') } : null; } }
 
         // The host's frame waits for requests in flight, so a request made in one frame is done by the next.
         internal static void WaitPending()
