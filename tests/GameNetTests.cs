@@ -50,6 +50,9 @@ public class GameNetTests : IDisposable
             Stub.NotifyFriendInfo = (r, f) => Seen.Enqueue("friend " + f.UserUID);
             Stub.NotifyReceiveFriendBattle = (r, u, pid, n, fb, c, stage, sec, id, change, ip, port2) => Seen.Enqueue("challenge " + u);
             Stub.NotifyGameResult = (r, end, winner, next) => Seen.Enqueue("result " + winner);
+            Stub.NotifyPlayGame = (r, first, entry) => Seen.Enqueue("entry " + entry);
+            Stub.NotifyPlayerInfo = (r, auto, uid, pid, lv, exp, name, chip, c, ball, pin, win, play, streak, best, chips, fb, fid, tier, rank, score, ids)
+                => Seen.Enqueue("streak " + uid + " " + streak + " " + best);
             ConnectionParam param = new ConnectionParam { attachProxy = Proxy, attachStub = Stub };
             param.param.serverPort = (ushort)port;
             Client.OnJoinServerComplete += info => Proxy.LoginReq(S, X, uid);
@@ -248,9 +251,10 @@ public class GameNetTests : IDisposable
 
     // Turns: a strike ends the frame, a second ball stays with the bowler; the stage's 3 frames end the
     // game, the higher score takes the pot less the rental fee; two strikes clear mission 1 (500 chips);
-    // chat reaches every player; the ranking list then holds both.
+    // chat reaches every player; the ranking list then holds both. A rematch has no bonus (the stage's
+    // entry) and tells the rival the winner's streak.
     [Fact]
-    public void PlayWithFriends_TurnsChatResultAndRanking()
+    public void PlayWithFriends_TurnsChatResultRankingAndRematch()
     {
         Account me = Login(907);
         Bot bot = StartFriendBattle(me);
@@ -291,6 +295,13 @@ public class GameNetTests : IDisposable
         RankManager.Instance.RequestRankingList(RankingType.Multi, RankingListType.Global, 1, 20);
         Pump(() => RankManager.Instance.GetRankingList(RankingType.Multi, RankingListType.Global) != null);
         Assert.Equal(new[] { 907, 908 }, RankManager.Instance.GetRankingList(RankingType.Multi, RankingListType.Global).Select(r => r.UserPID));
+
+        net.ReBattle();
+        bot.Proxy.ReBattle(S, X);
+        ReadySteps(bot);
+        Pump(() => bot.Seen.Count(s => s.StartsWith("entry")) == 2 && bot.Seen.Contains("streak " + me.UID + " 1 1"));
+        Assert.Equal("entry 100", bot.Seen.Last(s => s.StartsWith("entry")));
+        Assert.Equal(0, BowlingGameSystem.Instance.CurrentGameBonusRate);
     }
 
     // A drop in the middle of the game: the client resumes its session and gets the ball it missed.

@@ -43,6 +43,7 @@ namespace StandIn.Server
         public long Entry;
         public int Turn;
         public Timer Timer;
+        public DateTime Started;
 
         public IEnumerable<Player> Players { get { return Seats.Select(s => s.Player); } }
         public int MaxFrame { get { return (int)Stage.Num("FrameCnt"); } }
@@ -206,11 +207,12 @@ namespace StandIn.Server
 
         /// <summary>
         /// Every player is here: each learns the others, the bonus rate and the entry are set (as
-        /// PanelVS shows them), and the lane waits for each player's match animation.
+        /// PanelVS shows them; a rematch, whose lane is still over, has no bonus, as the client's
+        /// ReMatch clears it), and the lane waits for each player's match animation.
         /// </summary>
         void StartAction(Lane lane)
         {
-            int rate = lane.Mode == CommonDefine.GameMode.Single || lane.Seats.Any(x => x.Auto) || random.Next(10) != 0 ? 0 : 2;
+            int rate = lane.IsOver || lane.Mode == CommonDefine.GameMode.Single || lane.Seats.Any(x => x.Auto) || random.Next(10) != 0 ? 0 : 2;
             lane.Entry = lane.Stage.Num("EntryFee");
             if (rate != 0)
             {
@@ -235,7 +237,7 @@ namespace StandIn.Server
                     s2c.NotifyPlayerInfo(seat.Player.Host, ctx, false, oa.UID, oa.PID, oa.Level, oa.Exp, Nick(oa), oa.Chip, other.Player.Country,
                         oa.Balls.FirstOrDefault(b => b.Value).Key, oa.Pins.FirstOrDefault(b => b.Value).Key,
                         (int)oa.Stats.GetValueOrDefault("a19"), (int)(oa.Stats.GetValueOrDefault("a19") + oa.Stats.GetValueOrDefault("a20") + oa.Stats.GetValueOrDefault("a21")),
-                        0, 0, rank.Score, !string.IsNullOrEmpty(oa.FacebookID), oa.FacebookID, Tier(RankingType.Multi, rank),
+                        oa.WinStreak, oa.BestWinStreak, rank.Score, !string.IsNullOrEmpty(oa.FacebookID), oa.FacebookID, Tier(RankingType.Multi, rank),
                         rank.Games > 0 ? Position(other.Player, RankingType.Multi, rank) : 0, rank.Score, oa.Achievements.ToArray());
                 }
             }
@@ -260,6 +262,7 @@ namespace StandIn.Server
         void StartGame(Lane lane)
         {
             lane.Turn = 0;
+            lane.Started = DateTime.Now;
             List<Dictionary<string, string>> missions = GameTables.Rows("_RefMission");
             foreach (Seat seat in lane.Seats)
             {
@@ -438,6 +441,10 @@ namespace StandIn.Server
                     a.Stats[result] = a.Stats.GetValueOrDefault(result) + 1;
                     a.Stats["a17"] = a.Stats.GetValueOrDefault("a17") + seat.Frames.Sum(f => f.Count > 0 && f[0].Clear ? 1 : 0);
                     a.Stats["a18"] = a.Stats.GetValueOrDefault("a18") + seat.Frames.Sum(f => f.Count > 1 && !f[0].Clear && f[1].Clear ? 1 : 0);
+                    a.Stats["a32"] = Math.Max(a.Stats.GetValueOrDefault("a32"), BestCombo(seat));
+                    a.Stats["a33"] = a.Stats.GetValueOrDefault("a33") + (DateTime.Now - lane.Started).TotalMinutes;
+                    a.WinStreak = winner == seat ? a.WinStreak + 1 : 0;
+                    a.BestWinStreak = Math.Max(a.BestWinStreak, a.WinStreak);
                     MissionEnd(seat, winner == seat, score);
                 }
                 a.Exp += score;
@@ -473,6 +480,17 @@ namespace StandIn.Server
                 foreach (Player to in lane.Players) { s2c.NotifyExpiredReBattleWaittingTime(to.Host, ctx); }
                 Close(lane, false);
             });
+        }
+
+        /// <summary>The most strikes in a row (a strike: every pin down by the first ball of a frame or after a strike in the last).</summary>
+        static int BestCombo(Seat seat)
+        {
+            int run = 0, best = 0;
+            foreach (List<Ball> f in seat.Frames)
+            {
+                for (int i = 0; i < f.Count; i++) { best = Math.Max(best, run = f[i].Clear && (i == 0 || f[i - 1].Clear) ? run + 1 : 0); }
+            }
+            return best;
         }
 
         /// <summary>Mission types 3 (a win scoring at least Value) and 4 (no gutter) are decided at the end.</summary>

@@ -31,6 +31,7 @@ namespace StandIn.Server
         public Dictionary<int, int> Rewards = new Dictionary<int, int>();                    // CommonDefine.RewardType: times paid
         public Dictionary<int, (int seq, DateTime next)> Periodic = new Dictionary<int, (int, DateTime)>();   // PeriodicRewardType: next sequence, UTC time due (none = 1, now)
         public int MissionClears;
+        public int WinStreak, BestWinStreak;                                                 // 1-on-1 wins in a row (a loss or a draw ends it), the most
         public List<int> Achievements = new List<int>();                                     // completed ids in clear order
         public Dictionary<int, string> Options = new Dictionary<int, string>();              // option id: setting
         public List<string> InvitedFriends = new List<string>();                             // Facebook ids
