@@ -300,8 +300,10 @@ namespace StandIn.Server
                     { "notice_new", Notices.Select(n => new Dictionary<string, object> { { "url", n.url }, { "forceview", n.forceView }, { "move", n.move } }).ToList() } });
             // A bundle's body is its path; the hurdle bundle's lines after it are the sets it holds, those the hurdle table plays.
             if (path.StartsWith("bundle/"))
-                return GameTables.Rows("_RefDownloadAssetInfo").Any(r => r["AssetId"] == path.Substring(7)) ? Encoding.UTF8.GetBytes(string.Join("\n",
-                    GameTables.Rows("_RefHurdleInfo").Where(r => path == "bundle/Hurdle").Select(r => r["HurdleID"]).Prepend(path))) : null;
+            {
+                IEnumerable<string> sets = path == "bundle/Hurdle" ? GameTables.Rows("_RefHurdleInfo").Select(r => r["HurdleID"]) : new string[0];
+                return GameTables.Rows("_RefDownloadAssetInfo").Any(r => r["AssetId"] == path.Substring(7)) ? Encoding.UTF8.GetBytes(string.Join("\n", sets.Prepend(path))) : null;
+            }
             // Notice, shop, promotion and achievement images: the engine stand-in makes any bytes a blank texture.
             if (new[] { "notice/", "shop/", "promotion/", "icon/" }.Any(path.StartsWith))
                 return new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 };
