@@ -34,10 +34,9 @@ public class BowlingBallTrail : MonoBehaviourObject
 		// Scans from the highest threshold down, so speeds is expected in ascending order and
 		// trails must be at least as long as speeds.
 		for( int i = speeds.Length - 1; i >= 0; i-- ) {
-			// If the current trail's threshold is already met, the loop keeps going and may switch
-			// to a lower trail whose threshold is also met.
-			if( m_currentTrail == i ) {
-				continue;
+			// If the current trail's threshold is already met, the loop stops and keeps that trail.
+			if( m_currentTrail == i && speeds[i] <= speed ) {
+				break;
 			}
 
 			if( speeds[i] <= speed ) {
