@@ -48,7 +48,8 @@ public class DownloadAssetManager : MonoBehaviour {
 		if(m_currentLoadCount < sametime_load_count_max && m_preloadAssetInfos.Count > 0)
 		{
 			AssetInfo info = m_preloadAssetInfos.Dequeue();
-			StartCoroutine(LoadAssetBundle(info));
+			if(false == m_dictAssetBundles.ContainsKey(info.assetID))
+				StartCoroutine(LoadAssetBundle(info));
 		}
 	}
 	
