@@ -348,6 +348,13 @@ public class HotDealManager : MonoBehaviour
 		// The count goes up when the popup is asked to show, whether or not the player buys.
 		UIPopupPanelManager.PlayPopup(panelPopupSpecialOfferPackage);
 
+		int curDay = Utility.DayCount();
+		if(m_lastSaveDayCount != curDay)
+		{
+			m_dictHotDealDayShowCount.Clear();
+			m_lastSaveDayCount = curDay;
+		}
+
 		if(m_dictHotDealDayShowCount.ContainsKey(playInfo.id))
 			m_dictHotDealDayShowCount[playInfo.id]++;
 		else
