@@ -155,24 +155,16 @@ public class PanelPopupInviteFriendFacebook : UIPopupPanel
 		ClearFriendSlot();
 		yield return null;
 		
-		List<FacebookFriend> listNoAppFriend = FacebookManager.Instance.NoAppFriendList;
-		// When there are more than 80 candidates, a random start index picks a different window on
-		// each opening.
-		const int maxCount = 80;
-
-        int startIdx = 0;
-        if (listNoAppFriend.Count > maxCount)
-            startIdx = Random.Range(0, listNoAppFriend.Count - maxCount);
+		List<FacebookFriend> listNoAppFriend = new List<FacebookFriend>(FacebookManager.Instance.NoAppFriendList);
 		
-		List<string> listInvitedFriend = AccountManager.Instance.InvitedFriendList;
+		List<string> listInvitedFriend = new List<string>(AccountManager.Instance.InvitedFriendList);
 		
-        // The i < maxCount bound is absolute, so with a nonzero startIdx fewer than 80 entries are
-        // scanned; removing at i and stepping back keeps the next entry from being skipped.
-        for (int i = startIdx; i < listNoAppFriend.Count && i < maxCount; ++i) {
+        // Every entry is scanned, since any of them may be shown below; removing at i and stepping
+        // back keeps the next entry from being skipped.
+        for (int i = 0; i < listNoAppFriend.Count; ++i) {
 			for(int j=0; j<listInvitedFriend.Count; ++j){
 				if(listNoAppFriend[i].facebookId == listInvitedFriend[j]){
-					// Both lists are removed from in place, so matches are taken out of the lists
-					// that FacebookManager and AccountManager return.
+					// Both lists are local copies, so the managers' own lists are left untouched.
 					listNoAppFriend.RemoveAt(i);
 					listInvitedFriend.RemoveAt(j);
 					--i;
