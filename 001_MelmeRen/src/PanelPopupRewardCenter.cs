@@ -549,11 +549,11 @@ public class PanelPopupRewardCenter : UIPopupPanel
     {
         ClearFriendSlot();
 
-        List<FacebookFriend> friendListNoApp = FacebookManager.Instance.NoAppFriendList;
-        List<string> invitedList = AccountManager.Instance.InvitedFriendList;
+        List<FacebookFriend> friendListNoApp = new List<FacebookFriend>(FacebookManager.Instance.NoAppFriendList);
+        List<string> invitedList = new List<string>(AccountManager.Instance.InvitedFriendList);
 
         // Removes friends already invited; i-- re-examines the index that now holds the next
-        // friend. Both lists are the managers' own, so entries are removed from them in place.
+        // friend. Both lists are local copies, so the managers' own lists are left untouched.
         for (int i = 0; i < friendListNoApp.Count; i++)
         {
             for (int j = 0; j < invitedList.Count; j++)
