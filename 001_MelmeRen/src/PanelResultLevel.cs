@@ -66,6 +66,7 @@ public class PanelResultLevel : MonoBehaviour {
 		// Stopping here ends the gauge coroutine, so a hidden panel never leaves the loop sound
 		// playing from this coroutine.
 		StopAllCoroutines();
+		AudioManager.Instance.StopAudioClip(gaugeUpAudioLoop);
 	}
 	
 	IEnumerator GaugeAnim() {
