@@ -54,12 +54,12 @@ public class PanelSlotMachineSlotLines : MonoBehaviour
 	/// </summary>
 	private void Update()
 	{
-		// Keyboard A and S start and stop the reels directly in any build.
-		if (Input.GetKeyDown(KeyCode.A))
+		// Keyboard A and S start and stop the reels directly in debug builds.
+		if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.A))
 		{
 			PlayLoop();
 		}
-		if (Input.GetKeyDown(KeyCode.S))
+		if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.S))
 		{
 			Stop(0, null);
 		}

@@ -18,6 +18,8 @@ namespace UnityEngine
 
     public static class Debug
     {
+        // The Player is a release build.
+        public static bool isDebugBuild { get { return false; } }
         public static void Log(object message) { Console.Error.WriteLine(message); }
         public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
