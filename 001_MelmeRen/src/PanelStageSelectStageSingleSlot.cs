@@ -151,7 +151,8 @@ public class PanelStageSelectStageSingleSlot : PanelStageSelectStageSlotBase
             UpdateEntryChip();
         }
 
-        if (m_ranking != RankManager.Instance.MyInfo(MelmeRen.RankingType.Single).Ranking)
+        MelmeRen.CRankingInfo rankInfo = RankManager.Instance.MyInfo(MelmeRen.RankingType.Single);
+        if (rankInfo != null && m_ranking != rankInfo.Ranking)
         {
             UpdateRanking();
         }
@@ -359,8 +360,9 @@ public class PanelStageSelectStageSingleSlot : PanelStageSelectStageSlotBase
         {
             if (AdManager.Instance.APPLIFIER.IsCampaignsAvailable)
             {
-                // The handler is added on every press. It is removed on a completed, unskipped
-                // video or on disable, so repeated presses can stack handlers.
+                // The handler is attached once per press, replacing any earlier one. It is removed
+                // on a completed, unskipped video or on disable.
+                Applifier.VideoCompleteDelegate -= OnImpactVideoCompleted;
                 Applifier.VideoCompleteDelegate += OnImpactVideoCompleted;
                 m_isPressVideoButton = true;
                 AdManager.Instance.APPLIFIER.ShowRewardVideo();
