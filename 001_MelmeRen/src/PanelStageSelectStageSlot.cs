@@ -132,13 +132,17 @@ public class PanelStageSelectStageSlot : PanelStageSelectStageSlotBase
 
 	private void UpdateFriendSlot()
 	{
+		if( m_stageInfo == null )
+		{
+			return;
+		}
+
 		// Rebuilds the friend slots only when the network reports a new online-friends time; the
 		// value is truncated to int for the comparison.
 		if( m_lastNotifyOnlineFriendsTime != ( int )BKNetwork.Instance.LastNotifyOnlineFriendsTime )
 		{
 			if( GameManager.Instance.CurrentGameMode == CommonDefine.GameMode.Solo )
 			{
-				// Unlike the other update steps this one does not check for a missing stage first.
 				panelStageSelectStageSlotFriend.Play( m_stageInfo.id );
 			}
 			else
