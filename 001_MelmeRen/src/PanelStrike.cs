@@ -19,12 +19,12 @@ public class PanelStrike : UIPopupPanel
 			strikeTexts[ i ].SetActive( i == idx );
 		}
 
-		if( strikeAudioClips != null && idx < strikeAudioClips.Length )
+		if( strikeAudioClips != null && idx >= 0 && idx < strikeAudioClips.Length )
 		{
 			AudioManager.Instance.PlayAudioClip( strikeAudioClips[ idx ] );
 		}
 
-		if( bravoAudioClips != null && idx < bravoAudioClips.Length )
+		if( bravoAudioClips != null && idx >= 0 && idx < bravoAudioClips.Length )
 		{
 			AudioManager.Instance.PlayAudioClip( bravoAudioClips[ idx ] );
 		}
