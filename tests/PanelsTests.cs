@@ -21,6 +21,7 @@ public class PanelsTests : SceneTest, IClassFixture<PanelsTests.Game>
         {
             ShopInfoManager.Instance.Load();
             SlotMachineInfoManager.Instance.Load();
+            RouletteInfoManager.Instance.Load();
             EquipmentInfoManager.Instance.Load();
             InAppManager.Instance.Init("melmeren", ShopInfoManager.Instance.GetStoreProductIds());
         }
@@ -287,6 +288,29 @@ public class PanelsTests : SceneTest, IClassFixture<PanelsTests.Game>
         foreach (int icon in new[] { icon0, icon1, icon2 }.Where(i => i > 0))
             Assert.True(shown.Remove(SlotMachineInfoManager.spriteName[icon - 1]), "reel icon " + icon);
         Assert.All(shown, name => Assert.Contains(name, SlotMachineInfoManager.spriteName.Take(5)));
+    }
+
+    // An auto spin left after its first spin does not go on by itself on the next visit: only that
+    // spin is paid.
+    [Fact]
+    public void Roulette_AutoSpinLeftMidwayDoesNotResumeOnReturn()
+    {
+        Load<PopupUI>();
+        Load<ShopUI>();
+        Load<AchievementUI>();
+        Load<DownloadAssetManager>();
+        PhaseMinigameRullet phase = Load<PhaseMinigameRullet>();
+        lock (game.Host.Web.Accounts) { game.Me.Cash = 15; }
+        AccountManager.Instance.SetCash(15);
+        phase.EnterPhase();
+        Click(phase.panelRoulette.btnAutoSpin);
+        phase.LeavePhase();
+        phase.EnterPhase();
+
+        int frames = 0;
+        Pump(() => ++frames > 300);
+        lock (game.Host.Web.Accounts) { Assert.Equal(15 - RouletteInfoManager.Instance.NeedCash, game.Me.Cash); }
+        phase.LeavePhase();
     }
 }
 

@@ -37,6 +37,8 @@ public class PhaseMinigameRullet : PhaseBase
 		UIPopupPanelManager.Play(panelRoulette, panelMyInfo, panelBtnBack);
 		panelBtnBack.AddBackBtnClickDelegate(BackBtnClick);
 
+		m_remainSpinCount = 0;
+
 		PlayReady();
 
 		// Plain assignment replaces any previous handler for the roulette reply.
