@@ -24,6 +24,7 @@ public class PhaseSingleGameReady : PhaseBase
 		// None as the start value, so the first polled state differing from it triggers
 		// ChangeState.
 		m_lastLaneState = BKNetwork.LaneState.None;
+		m_isLeaveLane = false;
 		
 		AchievementUI.Instance.CanShowBanner(true);
 		AchievementUI.Instance.CanShowPopup(false);
