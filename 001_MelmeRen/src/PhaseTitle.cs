@@ -111,6 +111,7 @@ public class PhaseTitle : PhaseBase
 
 	private bool m_isLoadNoticeList					= false;
 	private int m_noticeVersion	= 0;
+	private int m_noticeImageRequestCount			= 0;
 
 	private Dictionary<string, Texture>	m_dictNoticeTexture = new Dictionary<string, Texture>();
 	private Queue<NoticeData>			m_qNoticeData		= new Queue<NoticeData>();
@@ -541,8 +542,8 @@ public class PhaseTitle : PhaseBase
 	private void LoadNoticeListUpdate()
 	{
 		// Waits for the list and for one texture entry, including failed ones stored as null, per
-		// queued notice. The counts are only equal once every image callback has run.
-		if(m_isLoadNoticeList && m_dictNoticeTexture.Count == m_qNoticeData.Count)
+		// requested image URL. The counts are only equal once every image callback has run.
+		if(m_isLoadNoticeList && m_dictNoticeTexture.Count == m_noticeImageRequestCount)
 		{
 			NextState();
 		}
@@ -1095,6 +1096,7 @@ public class PhaseTitle : PhaseBase
 		// advances with no notices.
 		m_dictNoticeTexture.Clear();
 		m_qNoticeData.Clear();
+		m_noticeImageRequestCount = 0;
 
 		int lastNoticeTime = PlayerPrefs.GetInt(playerpref_lastnoticetime);
 		int lastNoticeVersion = PlayerPrefs.GetInt(playerpref_lastnoticeversion);
@@ -1143,12 +1145,24 @@ public class PhaseTitle : PhaseBase
 						if(!string.IsNullOrEmpty(noticeUrl))
 						{
 							// A notice is queued if forced, or if the day or the list version
-							// differs from the last one shown. Its image download starts at once
-							// and is matched by URL.
+							// differs from the last one shown. Its image download starts at once,
+							// once per URL, and is matched by URL.
 							if(isForceView || curruntTime != lastNoticeTime || lastNoticeVersion != m_noticeVersion)
 							{
+								bool isRequested = false;
+								foreach(NoticeData queued in m_qNoticeData)
+								{
+									if(queued.url == noticeUrl)
+									{
+										isRequested = true;
+									}
+								}
 								m_qNoticeData.Enqueue(new NoticeData(noticeUrl, noticeMove, isForceView));
-								WWWManager.Instance.LoadWWWAsync(noticeUrl, NoticeImageLoadCallback);
+								if(!isRequested)
+								{
+									m_noticeImageRequestCount++;
+									WWWManager.Instance.LoadWWWAsync(noticeUrl, NoticeImageLoadCallback);
+								}
 							}
 						}
 					}
@@ -1161,7 +1175,7 @@ public class PhaseTitle : PhaseBase
 	{
 		if(WWWManager.IsSuccessWWWObject(wwwObject))
 		{
-			// Keyed by URL, so two notices with the same URL would make Add throw on the second
+			// Keyed by URL; each URL is requested only once, so notices sharing a URL share the
 			// image.
 			m_dictNoticeTexture.Add(wwwObject.wwwPath, wwwObject.Texture);
 		}
