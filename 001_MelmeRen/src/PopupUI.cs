@@ -134,6 +134,8 @@ public class PopupUI : MonoBehaviour
 			if (info.State == RankingState.Unregistered || info.State == RankingState.Started)
 			{
 				RankingSeasonInfo seasonInfo = RankManager.Instance.CurrentSeasonInfo(info.Type);
+				if (seasonInfo == null)
+					return;
 
 				int showSeasonNumber = PlayerPrefs.GetInt(PlayerPrefs_ShowSeasonNumber + info.Type.ToString(), 
 					PlayerPrefs_SeasonStart_CanShow);
