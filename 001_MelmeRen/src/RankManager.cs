@@ -765,7 +765,7 @@ public class RankManager
 		{
 			return m_listTierInfo[m_listTierInfo.Count - 1];
 		}
-		if (m_dictMyInfo[type].Tier == 0)
+		if (m_dictMyInfo[type] == null || m_dictMyInfo[type].Tier == 0)
 		{
 			return m_unrankedInfo;
 		}
