@@ -125,6 +125,8 @@ public class ShopUI : MonoBehaviour
 
     public void CloseAll()
     {
+        panelShopBackBtn.DeleteBackBtnClickDelegate(new PanelShopBackBtn.BackBtnClickDelegate(BackBtnClick));
+        panelShopBackBtn.Out();
         panelShopTop.Out();
         panelShopBack.Out();
         panelShopMain.Out();
@@ -221,6 +223,14 @@ public class ShopUI : MonoBehaviour
             panel = GetPanel(activeState);
             UIPopupPanelManager.Play(panel);
             panelShopTop.SetShopState(activeState);
+            if(activeState == State.Ball)
+            {
+                panelShopBall.SetTap(PanelShopBall.Tap.Ball);
+            }
+            else if(activeState == State.Pin)
+            {
+                panelShopBall.SetTap(PanelShopBall.Tap.Pin);
+            }
         }
     }
 
