@@ -215,15 +215,15 @@ public class SlotMachineInfoManager
 
                 // Since m_maxBonus is at least 1, a row with no active multiplier does not lower
                 // it.
-                m_maxBonus = Mathf.Max(m_maxBonus,Mathf.Max(bonusInfo.listBonus.ToArray()));
+                int rowMaxBonus = Mathf.Max(1, Mathf.Max(bonusInfo.listBonus.ToArray()));
+                m_maxBonus = Mathf.Max(m_maxBonus, rowMaxBonus);
 
-                // Records the running maximum over all rows read so far, not this row's own
-                // maximum. A row topping at 3 followed by a row of another type topping at 2
-                // stores 3 for both types.
+                // Records this row's own maximum, at least 1. A row topping at 3 followed by a
+                // row of another type topping at 2 stores 3 and 2 for their types.
                 if (!m_dictMaxBonus.ContainsKey(ticketType))
-                    m_dictMaxBonus.Add(ticketType, m_maxBonus);
+                    m_dictMaxBonus.Add(ticketType, rowMaxBonus);
                 else
-                    m_dictMaxBonus[ticketType] = Mathf.Max(m_maxBonus, m_dictMaxBonus[ticketType]);
+                    m_dictMaxBonus[ticketType] = Mathf.Max(rowMaxBonus, m_dictMaxBonus[ticketType]);
 
                 // One bonus row per ticket type; a second row of the same type makes Add throw and
                 // stops the load.
