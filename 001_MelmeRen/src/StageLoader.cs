@@ -83,8 +83,9 @@ public class StageLoader : MonoBehaviour
         // run in turn.
         if(!IsLoading && !string.IsNullOrEmpty(m_nextAssetId))
         {
-            Load(m_nextAssetId);
+            var assetId = m_nextAssetId;
             m_nextAssetId = string.Empty;
+            Load(assetId);
         }
     }
 
@@ -100,13 +101,18 @@ public class StageLoader : MonoBehaviour
         m_loadAssetId = assetId;
 
         var asset = DownloadAssetManager.Instance.GetAsset<GameObject>(assetId, "stage");
-        // If the asset is not available, m_loadAssetId stays set with no instance, so IsLoading
-        // remains true and later requests wait.
+        // If the asset is not available, the load id is cleared and the request is queued again,
+        // so it is retried on a later Update unless a newer request replaces it.
         if (asset != null)
         {
             m_loadAsset = (GameObject)Instantiate(asset);
             // Hidden until LoadComplete so old and new stage are never both visible.
             m_loadAsset.SetActive(false);
+        }
+        else
+        {
+            m_loadAssetId = string.Empty;
+            m_nextAssetId = assetId;
         }
     }
 
