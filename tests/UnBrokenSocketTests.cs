@@ -115,6 +115,51 @@ public class UnBrokenSocketTests
         Assert.False(c.FrameMove());
     }
 
+    // A first connect that fails and is retried once the server is up still opens a new session.
+    [Fact]
+    public void ClientJoinsAServerStartedAfterItsFirstConnect()
+    {
+        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+
+        Client c = new Client();
+        int joined = 0;
+        c.OnJoinServerComplete += info => joined++;
+        Assert.True(c.Connection(Param(port, new RmiProxy())));
+        Pump(c, () => c.IsConnectWating());   // the first connect failed: reconnecting
+
+        ServerHost host = ServerHost.Start(0, port);
+        try
+        {
+            Pump(c, () => joined == 1);
+            c.Close();
+        }
+        finally { host.Stop(); }
+    }
+
+    // A server that drops each connection before certifying it: the client gives up after its third try.
+    [Fact]
+    public void ClientGivesUpOnAServerThatDropsEachConnection()
+    {
+        NetServer server = new NetServer();
+        int connects = 0;
+        server.ReceivedUserMessageHandler = (sender, context, payload) => { connects++; server.CloseConnection(sender); };
+        server.Start(0);
+        try
+        {
+            Client c = new Client();
+            ErrorInfo left = null;
+            c.OnLeaveServer += info => left = info;
+            Assert.True(c.Connection(Param(server.Port, null)));
+            Pump(c, () => left != null);
+            Assert.Equal(3, connects);
+            Assert.False(c.FrameMove());
+        }
+        finally { server.Stop(); }
+    }
+
     [Fact]
     public void TooManyUnconfirmedMessagesCloseTheSession()
     {

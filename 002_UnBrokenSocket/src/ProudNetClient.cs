@@ -62,6 +62,7 @@ namespace UnBrokenSocket
         ErrorInfo noneErrorInfo = new ErrorInfo();
         State oldState = State.None;
         State state = State.None;
+        State stateBeforeSocketError = State.None;
         DateTime stateChangedTime = DateTime.Now;
         DateTime oldStateChangedTime = DateTime.Now;
 
@@ -94,7 +95,7 @@ namespace UnBrokenSocket
             if (state != State.Closed)
             {
                 var byteArray = SessionData.SessionDataToByteArray(SessionDataType.Closed);
-                client.SendUserMessage(new List<HostID> { HostID.HostID_Server }.ToArray(), RmiContext.SecureReliableSend, byteArray.data);
+                if (client != null) { client.SendUserMessage(new List<HostID> { HostID.HostID_Server }.ToArray(), RmiContext.SecureReliableSend, byteArray.data); }
 
                 ChangeState(State.Closed, new ErrorInfo());
             }
@@ -481,6 +482,7 @@ namespace UnBrokenSocket
                     return OnConnected();
 
                 case State.SocketError:
+                    stateBeforeSocketError = oldState;
                     return ChangeState(State.ReConnection, info);
             
                 case State.ReConnection:
@@ -538,7 +540,7 @@ namespace UnBrokenSocket
             // Tells the server whether this is a fresh session or a resumed one, together with how
             // many messages were received so far, so the server knows what to resend. On a resume,
             // sessionData still holds what the server sent with its last Success.
-            sessionData.type = oldState == State.FirstConnection ? SessionDataType.FirstConnection : SessionDataType.ReConnection;
+            sessionData.type = firstConnection ? SessionDataType.FirstConnection : SessionDataType.ReConnection;
             sessionData.recvedLastPacketIndex = messageQueue.recvPacketCount;            
             var byteArray = SessionData.SessionDataToByteArray(sessionData);
             client.SendUserMessage(
@@ -568,7 +570,7 @@ namespace UnBrokenSocket
             reconnectionCount++;
 
             // 연결된 에러로 죽은거면 로비 종료
-            if (oldState == State.Connected && reconnectionCount > 2)
+            if ((oldState == State.Connected || (oldState == State.SocketError && stateBeforeSocketError == State.Connected)) && reconnectionCount > 2)
             {
                 return false;;
             }

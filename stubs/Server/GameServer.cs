@@ -99,9 +99,7 @@ namespace StandIn.Server
             Session session;
             switch (data.type)
             {
-                // A client whose first connect failed retries with ReConnection before it has a guid.
                 case SessionDataType.FirstConnection:
-                case SessionDataType.ReConnection when data.guid == "":
                     session = new Session { Guid = System.Guid.NewGuid().ToString() };
                     sessions[session.Guid] = session;
                     Resume(session, sender, 0);
