@@ -154,11 +154,11 @@ public class PanelPopupInviteFriendsList : UIPopupPanel
 	{
 		ClearInviteFriendSlot();
 		
-		List<FacebookFriend> listNoAppFriend = FacebookManager.Instance.NoAppFriendList;
-		List<string> listInvitedFriend = AccountManager.Instance.InvitedFriendList;
+		List<FacebookFriend> listNoAppFriend = new List<FacebookFriend>(FacebookManager.Instance.NoAppFriendList);
+		List<string> listInvitedFriend = new List<string>(AccountManager.Instance.InvitedFriendList);
 		
-		// Removing at i and stepping back keeps the next entry from being skipped; matched ids are
-		// also taken out of the shared invited list.
+		// Removing at i and stepping back keeps the next entry from being skipped; both lists are
+		// local copies, so the managers' own lists are left untouched.
 		for (int i = 0; i < listNoAppFriend.Count; ++i) {
 			for(int j=0; j<listInvitedFriend.Count; ++j){
 				if(listNoAppFriend[i].facebookId == listInvitedFriend[j]){
