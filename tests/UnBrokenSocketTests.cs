@@ -34,6 +34,15 @@ public class UnBrokenSocketTests
             && proxy.RmiSend(to, RmiContext.SecureReliableSend, msg, "Say", Say);
     }
 
+    static int FreePort()
+    {
+        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        return port;
+    }
+
     static ConnectionParam Param(int port, RmiProxy proxy)
     {
         ConnectionParam param = new ConnectionParam { attachProxy = proxy };
@@ -95,10 +104,7 @@ public class UnBrokenSocketTests
     [Fact]
     public void ClientGivesUpAfterTheTotalReconnectionDelay()
     {
-        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        int port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
+        int port = FreePort();
 
         Client c = new Client();
         ConnectionParam param = Param(port, null);
@@ -119,10 +125,7 @@ public class UnBrokenSocketTests
     [Fact]
     public void ClientJoinsAServerStartedAfterItsFirstConnect()
     {
-        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        int port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
+        int port = FreePort();
 
         Client c = new Client();
         int joined = 0;
