@@ -117,30 +117,30 @@ public class RankManager
 	{
 		for (int i = 0; i < 2; i++)
 		{
-			RankingType key = (RankingType)i;
-			m_dictRankRewardInfoList.Add(key, new List<RankingRewardInfo>());
-			m_dictCurrentSeasonInfo.Add(key, null);
-			m_dictCurrentSeasonEndTime.Add(key, DateTime.Now);
-			m_dictMyInfo.Add(key, null);
-			m_dictMyPrevInfo.Add(key, null);
-			m_dictMyHistoryInfo.Add(key, null);
-			Dictionary<RankingListType, RankingListInfo> dictionary = new Dictionary<RankingListType, RankingListInfo>();
-			Dictionary<RankingListType, float> dictionary2 = new Dictionary<RankingListType, float>();
+			RankingType type = (RankingType)i;
+			m_dictRankRewardInfoList.Add(type, new List<RankingRewardInfo>());
+			m_dictCurrentSeasonInfo.Add(type, null);
+			m_dictCurrentSeasonEndTime.Add(type, DateTime.Now);
+			m_dictMyInfo.Add(type, null);
+			m_dictMyPrevInfo.Add(type, null);
+			m_dictMyHistoryInfo.Add(type, null);
+			Dictionary<RankingListType, RankingListInfo> rankingLists = new Dictionary<RankingListType, RankingListInfo>();
+			Dictionary<RankingListType, float> requestTimes = new Dictionary<RankingListType, float>();
 			for (int j = 1; j <= 3; j++)
 			{
-				RankingListType key2 = (RankingListType)j;
-				dictionary.Add(key2, new RankingListInfo(false, new List<CRankingUserData>()));
-				dictionary2.Add(key2, -1f);
+				RankingListType listType = (RankingListType)j;
+				rankingLists.Add(listType, new RankingListInfo(false, new List<CRankingUserData>()));
+				requestTimes.Add(listType, -1f);
 			}
-			m_dictRankingList.Add(key, dictionary);
-			m_dictLastRankingRequestTime.Add(key, dictionary2);
+			m_dictRankingList.Add(type, rankingLists);
+			m_dictLastRankingRequestTime.Add(type, requestTimes);
 		}
 	}
 
 	private void LoadTotalWinningRankRewardInfo()
 	{
 		m_dictRankRewardInfoList[RankingType.Multi].Clear();
-		byte[] cacheData = ResourceManager.Instance.GetCacheData("_RefRankingRewardInfo.xts");
+		byte[] cacheData = ResourceManager.Instance.GetCacheData(totalwinningRankingRewardinfo_filename);
 		byte[] bytes = Galnevex_Xts.Decrypt(cacheData);
 		TinyXmlReader tinyXmlReader = new TinyXmlReader(Utility.ToString(bytes));
 		while (tinyXmlReader.Read())
@@ -208,7 +208,7 @@ public class RankManager
 	private void LoadSingleRankRewardInfo()
 	{
 		m_dictRankRewardInfoList[RankingType.Single].Clear();
-		byte[] cacheData = ResourceManager.Instance.GetCacheData("_RefRankingSingleRewardInfo.xts");
+		byte[] cacheData = ResourceManager.Instance.GetCacheData(singleRankingRewardinfo_filename);
 		byte[] bytes = Galnevex_Xts.Decrypt(cacheData);
 		TinyXmlReader tinyXmlReader = new TinyXmlReader(Utility.ToString(bytes));
 		while (tinyXmlReader.Read())
@@ -278,7 +278,7 @@ public class RankManager
 	private void LoadTierInfo()
 	{
 		m_listTierInfo.Clear();
-		byte[] cacheData = ResourceManager.Instance.GetCacheData("_RefRankingTierInfo.xts");
+		byte[] cacheData = ResourceManager.Instance.GetCacheData(tierinfo_filename);
 		byte[] bytes = Galnevex_Xts.Decrypt(cacheData);
 		TinyXmlReader tinyXmlReader = new TinyXmlReader(Utility.ToString(bytes));
 		while (tinyXmlReader.Read())
@@ -370,7 +370,7 @@ public class RankManager
 	/// </summary>
 	public RankingTierInfo GetRankingTierInfo(short tier)
 	{
-		if (tier == 0)
+		if (tier == UnrankedTier)
 		{
 			return m_unrankedInfo;
 		}
@@ -385,22 +385,22 @@ public class RankManager
 	/// </summary>
 	public void RequestRankingList(RankingType type, RankingListType listType, int startIndex, int endIndex)
 	{
-		bool flag = false;
+		bool isRequest = false;
 		if (startIndex == 1)
 		{
-			float realtimeSinceStartup = TimeHelper.realtimeSinceStartup;
-			if (m_dictLastRankingRequestTime[type][listType] < 0f || realtimeSinceStartup - m_dictLastRankingRequestTime[type][listType] >= 60f)
+			float now = TimeHelper.realtimeSinceStartup;
+			if (m_dictLastRankingRequestTime[type][listType] < 0f || now - m_dictLastRankingRequestTime[type][listType] >= RankingRequestLimitTime_sec)
 			{
-				flag = true;
-				m_dictLastRankingRequestTime[type][listType] = realtimeSinceStartup;
+				isRequest = true;
+				m_dictLastRankingRequestTime[type][listType] = now;
 				m_dictRankingList[type][listType].list.Clear();
 			}
 		}
 		else if (m_dictRankingList[type][listType].list.Count < startIndex)
 		{
-			flag = true;
+			isRequest = true;
 		}
-		if (flag)
+		if (isRequest)
 		{
 			// Stays false until SetRankingList runs, so GetRankingList returns null while a reply
 			// is pending.
@@ -519,7 +519,7 @@ public class RankManager
 	/// </summary>
 	public string GetTierSpriteName(int tier)
 	{
-		if (tier == 0)
+		if (tier == UnrankedTier)
 		{
 			return string.Empty;
 		}
@@ -541,19 +541,19 @@ public class RankManager
 	/// </summary>
 	public RankingTierSection GetTierSection(int tier)
 	{
-		if (tier == 0)
+		if (tier == UnrankedTier)
 		{
 			return RankingTierSection.Unranked;
 		}
-		if (tier <= 5)
+		if (tier <= MasterMinTier)
 		{
 			return RankingTierSection.Master;
 		}
-		if (tier <= 10)
+		if (tier <= ProMinTier)
 		{
 			return RankingTierSection.Pro;
 		}
-		if (tier <= 15)
+		if (tier <= SemiProMinTier)
 		{
 			return RankingTierSection.SemiPro;
 		}
@@ -572,16 +572,16 @@ public class RankManager
 		{
 			return 0f;
 		}
-		if (assignedTier.tier == 1)
+		if (assignedTier.tier == TopTier)
 		{
 			return 1f;
 		}
-		int num = m_listTierInfo.Count - 1;
-		float num2 = (float)(num - (assignedTier.tier - 1)) / (float)num;
-		float num3 = (float)(totalWinning - assignedTier.conditionValueMin) / (float)(assignedTier.conditionValueMax - assignedTier.conditionValueMin);
-		num2 += num3 * (1f / (float)num);
+		int stepCount = m_listTierInfo.Count - 1;
+		float progress = (float)(stepCount - (assignedTier.tier - 1)) / (float)stepCount;
+		float tierProgress = (float)(totalWinning - assignedTier.conditionValueMin) / (float)(assignedTier.conditionValueMax - assignedTier.conditionValueMin);
+		progress += tierProgress * (1f / (float)stepCount);
 		// Caps the result so winnings above the tier maximum never pass 1.
-		return Mathf.Min(num2, 1f);
+		return Mathf.Min(progress, 1f);
 	}
 
 	public RankingSeasonInfo CurrentSeasonInfo(RankingType type)
@@ -601,35 +601,35 @@ public class RankManager
 	/// </summary>
 	public RankingRewardInfo[] TopRewardInfos(RankingType type)
 	{
-		int num = 0;
-		int num2 = 3;
+		int start = 0;
+		int count = 3;
 		if (type == RankingType.Single)
 		{
 			if (CurrentSeasonInfo(RankingType.Single) == null)
 			{
 				// With no season info, the list starts at the second row and takes three.
-				num = 1;
+				start = 1;
 			}
 			else
 			{
 				int rewardFreeSet = CurrentSeasonInfo(RankingType.Single).RewardFreeSet;
-				bool flag = false;
+				bool isFound = false;
 				for (int i = 0; i < m_dictRankRewardInfoList[type].Count; i++)
 				{
 					if (m_dictRankRewardInfoList[type][i].freeset == rewardFreeSet)
 					{
 						if (m_dictRankRewardInfoList[type][i].conditionValueMin == 1)
 						{
-							flag = true;
-							num = i;
-							num2 = 1;
+							isFound = true;
+							start = i;
+							count = 1;
 						}
 						else
 						{
-							num2++;
+							count++;
 						}
 					}
-					else if (flag)
+					else if (isFound)
 					{
 						break;
 					}
@@ -639,13 +639,13 @@ public class RankManager
 		else if (type == RankingType.Multi)
 		{
 			// Multi rows are sorted by minimum, so this takes the three lowest minimums.
-			num = 0;
-			num2 = 3;
+			start = 0;
+			count = 3;
 		}
 		List<RankingRewardInfo> list = new List<RankingRewardInfo>();
-		for (int j = 0; j < num2; j++)
+		for (int j = 0; j < count; j++)
 		{
-			list.Add(m_dictRankRewardInfoList[type][j + num]);
+			list.Add(m_dictRankRewardInfoList[type][j + start]);
 		}
 		return list.ToArray();
 	}
@@ -721,7 +721,7 @@ public class RankManager
 	{
 		if (m_dictMyInfo[type] != null)
 		{
-			return m_dictMyInfo[type].Tier == 1;
+			return m_dictMyInfo[type].Tier == TopTier;
 		}
 		return false;
 	}
@@ -748,7 +748,7 @@ public class RankManager
 			return m_unrankedInfo;
 		}
 		// A started player can still hold tier 0.
-		if (m_dictMyInfo[type].Tier == 0)
+		if (m_dictMyInfo[type].Tier == UnrankedTier)
 		{
 			return m_unrankedInfo;
 		}
@@ -765,7 +765,7 @@ public class RankManager
 		{
 			return m_listTierInfo[m_listTierInfo.Count - 1];
 		}
-		if (m_dictMyInfo[type] == null || m_dictMyInfo[type].Tier == 0)
+		if (m_dictMyInfo[type] == null || m_dictMyInfo[type].Tier == UnrankedTier)
 		{
 			return m_unrankedInfo;
 		}
@@ -779,11 +779,11 @@ public class RankManager
 
 	private int CompareSingleRewardFreesetNCondition(RankingRewardInfo a, RankingRewardInfo b)
 	{
-		int num = a.freeset.CompareTo(b.freeset);
-		if (num == 0)
+		int result = a.freeset.CompareTo(b.freeset);
+		if (result == 0)
 		{
 			return a.conditionValueMin.CompareTo(b.conditionValueMin);
 		}
-		return num;
+		return result;
 	}
 }
