@@ -220,27 +220,27 @@ public class HotDealManager : MonoBehaviour
 	/// </summary>
 	public int Play(CommonDefine.HotDealShowLocation location)
 	{
-		List<HotDealInfo> l;
-		if(!m_dictHotDealInfo.TryGetValue(location, out l))
+		List<HotDealInfo> locationInfos;
+		if(!m_dictHotDealInfo.TryGetValue(location, out locationInfos))
 			return 0;
 		
-		List<HotDealInfo> l1 = new List<HotDealInfo>();
-		foreach(HotDealInfo info in l)
+		List<HotDealInfo> matchedInfos = new List<HotDealInfo>();
+		foreach(HotDealInfo info in locationInfos)
 		{
 			if(IsAllConditionCheck(info))
 			{
-				l1.Add(info);
+				matchedInfos.Add(info);
 				// Recorded at match time, not show time, so a matched offer is blocked for later
 				// calls even if its popup never showed.
 				AddLastCheck(info);
 			}
 		}
 
-		l1.Sort(new System.Comparison<HotDealInfo>(SortInfoOrder));
+		matchedInfos.Sort(new System.Comparison<HotDealInfo>(SortInfoOrder));
 
 		int queueCount = 0;
 		int order = -1;
-		foreach(HotDealInfo info in l1)
+		foreach(HotDealInfo info in matchedInfos)
 		{
 			// The list is sorted by order descending, so the first drop in order ends the top
 			// group. Example: orders 5,5,3 queue two offers.
@@ -316,9 +316,9 @@ public class HotDealManager : MonoBehaviour
 		if(string.IsNullOrEmpty(json))
 			return;
 		
-		List<object> l = (List<object>)MiniJSON.Json.Deserialize(json);
+		List<object> savedCounts = (List<object>)MiniJSON.Json.Deserialize(json);
 		
-		foreach(object o in l)
+		foreach(object o in savedCounts)
 		{
 			Dictionary<string,object> dict = (Dictionary<string, object>)o;
 			int key = System.Convert.ToInt32(dict[json_key]);

@@ -347,10 +347,10 @@ public class PanelPlayWithFriends : UIPopupPanel
         goLoginLabelNoReward.SetActive(!isLogin && !canRecvReward);
 
         m_invitedCount = AccountManager.Instance.InviteFriendCount;
-        int inviteCount = FacebookManager.Instance.AppFriendList.Count;
+        int appFriendCount = FacebookManager.Instance.AppFriendList.Count;
 
         lblInvitedCount.text = Localization.instance.Get("PlayWithFriends_InvitedCount", Localization.instance.Get("Number", m_invitedCount));
-        lblInvitedFacebookCount.text = Localization.instance.Get("PlayWithFriends_InvitedFacebookCount", inviteCount);
+        lblInvitedFacebookCount.text = Localization.instance.Get("PlayWithFriends_InvitedFacebookCount", appFriendCount);
 
         // 보상을 노출한다.
         if (ShardConfigInfo.Instance.CanRecvReward)

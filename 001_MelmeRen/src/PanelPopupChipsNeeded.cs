@@ -75,8 +75,8 @@ public class PanelPopupChipsNeeded : UIPopupPanel
         shopList.Sort(SortProduct);
 
 
-        CashShopPackageInfo lastTwoProduct = null;
-        CashShopPackageInfo lastThreeProduct = null;
+        CashShopPackageInfo fitProduct = null;
+        CashShopPackageInfo nextProduct = null;
         long goalChip = AccountInfoManager.Instance.GetGradeMinChip(m_goalGrade);
         long lackChip = goalChip - AccountManager.Instance.Chip;
         // Already at or above the goal: zero lacking chips makes the first package match.
@@ -93,10 +93,10 @@ public class PanelPopupChipsNeeded : UIPopupPanel
         {
             if (shopList[i].packageItemInfo.amount >= lackChip)
             {
-                lastTwoProduct = shopList[i];
+                fitProduct = shopList[i];
                 if (i + 1 < length)
                 {
-                    lastThreeProduct = shopList[i + 1];
+                    nextProduct = shopList[i + 1];
                 }
                 break;
             }
@@ -104,18 +104,18 @@ public class PanelPopupChipsNeeded : UIPopupPanel
 
         // Nothing covers the shortfall: falls back to the largest package. An empty list would
         // make this index -1 and throw.
-        if (lastTwoProduct == null)
+        if (fitProduct == null)
         {
-            lastTwoProduct = shopList[length - 1];
+            fitProduct = shopList[length - 1];
         }
 
         // Without a second package, only the centered single slot is shown.
-        if (lastThreeProduct == null)
+        if (nextProduct == null)
         {
             panelShopProductSlotLeft.SetActive(false);
             panelShopProductSlotRight.SetActive(false);
             panelShopProductSlotCenter.SetActive(true);
-            panelShopProductSlotCenter.Play(lastTwoProduct.cashShopInfo);
+            panelShopProductSlotCenter.Play(fitProduct.cashShopInfo);
         }
         else
         {
@@ -123,8 +123,8 @@ public class PanelPopupChipsNeeded : UIPopupPanel
             panelShopProductSlotRight.SetActive(true);
             panelShopProductSlotCenter.SetActive(false);
 
-            panelShopProductSlotLeft.Play(lastTwoProduct.cashShopInfo);
-            panelShopProductSlotRight.Play(lastThreeProduct.cashShopInfo);
+            panelShopProductSlotLeft.Play(fitProduct.cashShopInfo);
+            panelShopProductSlotRight.Play(nextProduct.cashShopInfo);
         }
 
         spriteGrade.spriteName = AccountInfoManager.Instance.GetGradeSpriteName(m_goalGrade);

@@ -209,7 +209,7 @@ public class PanelPopupDailyRankEnds : UIPopupPanel
 	/// </summary>
 	void OnTwitterRequestSucceeded(object results)
 	{
-		bool isFeedCompleted = false;
+		bool isScreenShotPost = false;
 		System.Collections.Generic.Dictionary<string, object> hashtable = (System.Collections.Generic.Dictionary<string, object>)results;
 		object outTextValue;
 		if(hashtable.TryGetValue("text", out outTextValue))
@@ -220,11 +220,11 @@ public class PanelPopupDailyRankEnds : UIPopupPanel
 			// subscribed.
 			if(outText.Contains(TwitterPostScreenShot.m_postTextParts))
 			{
-				isFeedCompleted = true;
+				isScreenShotPost = true;
 			}
 		}
 
-		if(isFeedCompleted == false)
+		if(isScreenShotPost == false)
 		{
 			TwitterManager.requestDidFinishEvent -= OnTwitterRequestSucceeded;
 

@@ -236,7 +236,7 @@ public class PanelResult : UIPopupPanel
 	
 	void OnTwitterRequestSucceeded (object results)
 	{
-		bool isValid = false;
+		bool isScreenShotPost = false;
 		Dictionary<string, object> dictionary = (Dictionary<string, object>)results;
 		
 		object value = null;
@@ -248,11 +248,11 @@ public class PanelResult : UIPopupPanel
 			// lacks this marker; otherwise the handler stays subscribed for a later request.
 			if (text.Contains(TwitterPostScreenShot.m_postTextParts))
 			{
-				isValid = true;
+				isScreenShotPost = true;
 			}
 		}
 		
-		if (isValid == false)
+		if (isScreenShotPost == false)
 		{
 			TwitterManager.requestDidFinishEvent -= OnTwitterRequestSucceeded;
 			

@@ -103,14 +103,14 @@ public class PanelResultLevel : MonoBehaviour {
 		var progress = TimeHelper.time - (m_playTime + gaugeStartTime);
 		var t = Mathf.Clamp01(progress / gaugeAnimTime);
 
-		int maxLevel = AccountInfoManager.Instance.GetLevelMaxExp(m_level);
+		int maxExp = AccountInfoManager.Instance.GetLevelMaxExp(m_level);
 
 		// After a level-up the gauge is drawn full, so the end value is the max of the starting
 		// level.
-		int exp = (ChangedAccountManager.Instance.ChangeLevel > 0) ? maxLevel : AccountManager.Instance.Exp;
+		int exp = (ChangedAccountManager.Instance.ChangeLevel > 0) ? maxExp : AccountManager.Instance.Exp;
 		// Example: max 100, exp 80, gain 30 gives a start of 0.5 and an end of 0.8.
-		float srcGauge = (float)(exp - ChangedAccountManager.Instance.ChangeExp) / (float)maxLevel;
-		float dstGauge = (float)(exp) / (float)maxLevel;
+		float srcGauge = (float)(exp - ChangedAccountManager.Instance.ChangeExp) / (float)maxExp;
+		float dstGauge = (float)(exp) / (float)maxExp;
 		
 		return (dstGauge - srcGauge) * t + srcGauge;
 	}

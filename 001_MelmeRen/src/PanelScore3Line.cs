@@ -38,15 +38,15 @@ public class PanelScore3Line : PanelScore3LineBase {
 	private int GetCurrentFrame () 
 	{
 		BowlingPlayer [] vPlayers = BowlingPlayerManager.Instance.AllPlayers;
-		int count = 0;
+		int currentFrame = 0;
 		foreach (BowlingPlayer player in vPlayers) {
 			if (BowlingPlayerManager.Instance.CurrentPlayer == player) {
-				count = player.CurrentFrame;
+				currentFrame = player.CurrentFrame;
 				break;
 			}
 		}
 		
-		return count;
+		return currentFrame;
 	}
 	
 	/// <summary>

@@ -65,8 +65,8 @@ public class PanelShopLimitedEdition : UIPopupPanel
 		if( false == info.isDisplay ) return;
 
 		GameObject slot										= (GameObject)Instantiate( this.originalObject );
-		PanelShopLimitedEditionSlot panelShopPinSlot		= slot.GetComponent<PanelShopLimitedEditionSlot>();
-		panelShopPinSlot.Play( info );
+		PanelShopLimitedEditionSlot panelSlot				= slot.GetComponent<PanelShopLimitedEditionSlot>();
+		panelSlot.Play( info );
 
 		slot.name	= string.Format( "{0:000}", info.viewID );
 		slot.SetActive(true);

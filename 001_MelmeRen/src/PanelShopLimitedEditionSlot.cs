@@ -107,8 +107,8 @@ public class PanelShopLimitedEditionSlot : MonoBehaviour
 	private void UpdateLimitTime(bool isFirstCall = false)
 	{
 		// The countdown is shown only for offers whose policy is not Always.
-		bool state	= ( this.m_cashShopInfo.shopSalesPolicy != CommonDefine.ShopSalesPolicy.Always );
-		this.leftTimeObject.SetActive( state );
+		bool hasLimitTime	= ( this.m_cashShopInfo.shopSalesPolicy != CommonDefine.ShopSalesPolicy.Always );
+		this.leftTimeObject.SetActive( hasLimitTime );
 
 		TimeSpan timeSpan;
 		if(	ShopInfoManager.Instance.TryGetProductRemainTime( this.m_cashShopInfo, out timeSpan ) )

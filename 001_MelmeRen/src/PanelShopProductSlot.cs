@@ -48,11 +48,11 @@ public class PanelShopProductSlot : MonoBehaviourObject
 		this.m_cashShopInfo	= info;
 
 		// A sale hides the best-deal badge, so the two never show together.
-		bool flag	= !(info.salePercentage == 0);
+		bool isSale	= !(info.salePercentage == 0);
 
-		goSale.SetActive( flag );
+		goSale.SetActive( isSale );
 
-		if(flag)
+		if(isSale)
 		{
 			labelSalePercentage.text = Localization.instance.Get( "Percent", info.salePercentage );
 			bestDealObject.SetActive(false);

@@ -244,8 +244,8 @@ public class PanelSingleResult : UIPopupPanel
 					// request failure.
 					TwitterManager.requestDidFinishEvent += OnTwitterRequestSucceeded;
 
-					string w = Localization.instance.Get("SNSFeed_Description_SingleResult", BowlingGameSystem.Instance.LastMyScore) + Localization.instance.Get("TwitterPost_Suffix");
-					TwitterBinding.postStatusUpdate(w);
+					string text = Localization.instance.Get("SNSFeed_Description_SingleResult", BowlingGameSystem.Instance.LastMyScore) + Localization.instance.Get("TwitterPost_Suffix");
+					TwitterBinding.postStatusUpdate(text);
 			}
 			else
 			{
@@ -291,7 +291,7 @@ public class PanelSingleResult : UIPopupPanel
 	{
 		// A finished request whose text contains the screenshot post text belongs to
 		// TwitterPostScreenShot, so the handler stays subscribed and gives no reward.
-		bool failedByFeedMessage = false;
+		bool isScreenShotPost = false;
 
 		// Cast is unchecked; results must be a string-keyed dictionary or this throws.
 		System.Collections.Generic.Dictionary<string, object> dictionary = ( System.Collections.Generic.Dictionary<string, object> ) results;
@@ -301,11 +301,11 @@ public class PanelSingleResult : UIPopupPanel
 			string message = System.Convert.ToString( textObj );
 			if ( message.Contains( TwitterPostScreenShot.m_postTextParts ) )
 			{
-				failedByFeedMessage = true;
+				isScreenShotPost = true;
 			}
 		}
 
-		if ( !failedByFeedMessage )
+		if ( !isScreenShotPost )
 		{
 			TwitterManager.requestDidFinishEvent -= OnTwitterRequestSucceeded;
 

@@ -159,11 +159,11 @@ public class PanelSlotMachine : UIPopupPanel
 			Play(m_state);
 			panelSlotMachineHandle.ChangeTicketType(m_lastTicketType);
 			// 맥스치
-			long sum = SlotMachineInfoManager.Instance.GetBestPrize(ticketType);
+			long bestPrize = SlotMachineInfoManager.Instance.GetBestPrize(ticketType);
 			// Divides in two steps for display: a prize of 12,340,000 becomes 1234 here, then
 			// 12.34 in the label. Integer division drops anything below 10,000.
-			sum /= 10000;
-			labelMaxChips.text = Localization.instance.Get("SlotMachine_Max", sum / 100.0f);
+			bestPrize /= 10000;
+			labelMaxChips.text = Localization.instance.Get("SlotMachine_Max", bestPrize / 100.0f);
 		}
 	}
 

@@ -107,11 +107,11 @@ public class PanelSlotMachineFacebookButtons : MonoBehaviour
 
 		// Each button has two visuals, and this flag picks the one with a reward or the one
 		// without.
-		bool isMagnification = ShardConfigInfo.Instance.CanRecvReward;
-		goLike.SetActive(isLike && isMagnification);
-		goLikeNoReward.SetActive(isLike && !isMagnification);
-		goInviteFriend.SetActive(!isLike && isInvite && isMagnification);
-		goInviteFriendNoReward.SetActive(!isLike && isInvite && !isMagnification);
+		bool canRecvReward = ShardConfigInfo.Instance.CanRecvReward;
+		goLike.SetActive(isLike && canRecvReward);
+		goLikeNoReward.SetActive(isLike && !canRecvReward);
+		goInviteFriend.SetActive(!isLike && isInvite && canRecvReward);
+		goInviteFriendNoReward.SetActive(!isLike && isInvite && !canRecvReward);
 	}
 
 	/// <summary>

@@ -49,9 +49,9 @@ public class PanelTurn : UIPopupPanel
 			m_turnAudioPlayTime = TimeHelper.time + myTurnAudioDelay;
 		}
 
-		foreach (var i in labelFrame)
+		foreach (var label in labelFrame)
 		{
-			i.text = frame.ToString();
+			label.text = frame.ToString();
 		}
 
 		In();

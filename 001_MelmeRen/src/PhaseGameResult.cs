@@ -112,12 +112,11 @@ public class PhaseGameResult : PhaseBase
 		// Runs after SetPlayerInfo so the result panels read this account's current values.
 		PlayResult();
 
-		bool screenshot = false;
-		screenshot	= TwitterBinding.isLoggedIn();
+		bool isTwitterLoggedIn = TwitterBinding.isLoggedIn();
 
 		// A screenshot is captured only after a win in which all frames were played, and only
 		// while logged in to Twitter.
-		if (BowlingGameSystem.Instance.IsLastWin && BowlingGameSystem.Instance.IsLastAllPlayed && screenshot)
+		if (BowlingGameSystem.Instance.IsLastWin && BowlingGameSystem.Instance.IsLastAllPlayed && isTwitterLoggedIn)
 		{
 			TwitterPostScreenShot.Capture(true);
 		}

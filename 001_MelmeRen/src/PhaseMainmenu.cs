@@ -441,15 +441,15 @@ public class PhaseMainmenu : PhaseBase
 
 	private void ChangeState(State state)
 	{
-		var	outPanels	= new System.Collections.Generic.List<UIPopupPanel>();
+		var	togetherPanels	= new System.Collections.Generic.List<UIPopupPanel>();
 
 		// Closes the panels of the current view; from None the shared top and bottom menus are
 		// brought in instead.
 		switch (m_state)
 		{
 		case State.None:
-			outPanels.Add(panelTopMenu);
-			outPanels.Add(panelBottomMenu);
+			togetherPanels.Add(panelTopMenu);
+			togetherPanels.Add(panelBottomMenu);
 			break;
 		case State.Menu:
 			panelMainMenu.Out();
@@ -472,14 +472,14 @@ public class PhaseMainmenu : PhaseBase
 		{
 		case State.Menu:
 			panel	= panelMainMenu;
-			outPanels.Add(panelMyRank);
+			togetherPanels.Add(panelMyRank);
 			panelBottomMenu.StopBackButton();
 			break;
 		case State.StageSelect:
 			panel	= panelStageSelect;
-			outPanels.Add(panelMyRankStage);
-			outPanels.Add(panelMiniGameIcon);
-			outPanels.Add(panelStageSelectArrow);
+			togetherPanels.Add(panelMyRankStage);
+			togetherPanels.Add(panelMiniGameIcon);
+			togetherPanels.Add(panelStageSelectArrow);
 			panelBottomMenu.PlayBackButton();
 			break;
 		case State.Minigame:
@@ -489,8 +489,8 @@ public class PhaseMainmenu : PhaseBase
 		}
 
 		// Play gets null rather than an empty array when there is nothing to bring in.
-		UIPopupPanel[]	outs	= (outPanels.Count == 0) ? null : outPanels.ToArray();
-		UIPopupPanelManager.Play(panel, outs);
+		UIPopupPanel[]	together	= (togetherPanels.Count == 0) ? null : togetherPanels.ToArray();
+		UIPopupPanelManager.Play(panel, together);
 
 		m_state	= state;
 	}

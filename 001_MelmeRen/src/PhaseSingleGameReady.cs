@@ -37,12 +37,12 @@ public class PhaseSingleGameReady : PhaseBase
 		
 		// Zeros are sent when the player has no single ranking yet.
 		byte tier = 0;
-		int id = 0;
+		int ranking = 0;
 		long score = 0;
 		if (myRanking != null)
 		{
 			tier = myRanking.Tier;
-			id = myRanking.Ranking;
+			ranking = myRanking.Ranking;
 			score = myRanking.Score;
 		}
 		
@@ -65,7 +65,7 @@ public class PhaseSingleGameReady : PhaseBase
 			AccountManager.Instance.IsFacebookLogin, 
 			AccountManager.Instance.FacebookID, 
 			tier, 
-			id, 
+			ranking, 
 			score);
 		
 		BKNetwork.Instance.JoinLaneAck = JoinLaneAck;

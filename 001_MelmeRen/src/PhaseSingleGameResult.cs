@@ -44,12 +44,12 @@ public class PhaseSingleGameResult : PhaseBase
 		CRankingInfo myRanking = RankManager.Instance.MyInfo(RankingType.Single);
 		
 		byte tier = 0;
-		int id = 0;
+		int ranking = 0;
 		long score = 0;
 		if (myRanking != null)
 		{
 			tier = myRanking.Tier;
-			id = myRanking.Ranking;
+			ranking = myRanking.Ranking;
 			score = myRanking.Score;
 		}
 
@@ -75,7 +75,7 @@ public class PhaseSingleGameResult : PhaseBase
 			AccountManager.Instance.IsFacebookLogin, 
 			AccountManager.Instance.FacebookID, 
 			tier, 
-			id, 
+			ranking, 
 			score);
 		
 		PlayResult();

@@ -96,7 +96,7 @@ public class PhaseTitle : PhaseBase
 	/// Index into m_stateData; -1 or any out-of-range value means no state is running and updates
 	/// stop.
 	/// </summary>
-	private int		m_currentStataData			= -1;
+	private int		m_currentStateIndex			= -1;
 	
 	private bool m_isVersionCheckResponse			= false;
 	private bool m_isCheckedUserType				= false;
@@ -210,7 +210,7 @@ public class PhaseTitle : PhaseBase
 		// Advances to the next list row, not to a named state; skipping a row in OnInit shifts
 		// every later state. After the last row the index runs past the list, CurrentStateData
 		// turns null and the dereference below throws.
-		ChangeState((State)m_currentStataData + 1);
+		ChangeState((State)m_currentStateIndex + 1);
 		
 		StateData nextStateData = CurrentStateData;
 		
@@ -222,7 +222,7 @@ public class PhaseTitle : PhaseBase
 	
 	private void ChangeState(State state)
 	{
-		m_currentStataData = (int)state;
+		m_currentStateIndex = (int)state;
 		panelTitle.PlayState(state);
 	}
 
@@ -246,12 +246,12 @@ public class PhaseTitle : PhaseBase
 	{
 		get
 		{
-			if(m_currentStataData < 0 || m_currentStataData >= m_stateData.Count)
+			if(m_currentStateIndex < 0 || m_currentStateIndex >= m_stateData.Count)
 			{
 				return null;
 			}
 			
-			return m_stateData[m_currentStataData];
+			return m_stateData[m_currentStateIndex];
 		}
 	}
 	
@@ -798,16 +798,16 @@ public class PhaseTitle : PhaseBase
 		
 		Dictionary<string,object> resultInfo		= (Dictionary<string,object>)Json.Deserialize(responseData);
 
-		int grade					= Convert.ToInt32(resultInfo["c06"]);
-		int win						= Convert.ToInt32(resultInfo["a02"]);
-		int normalCurrency			= Convert.ToInt32(resultInfo["a10"]);
-		int premiumCurrency			= Convert.ToInt32(resultInfo["a11"]);
-		long lastWinNormalCurrency	= Convert.ToInt64(resultInfo["a12"]);
-		long lastWinPremiumCurrency	= Convert.ToInt64(resultInfo["a13"]);
-		int damage					= Convert.ToInt32(resultInfo["a15"]);
-		int pinbreak				= Convert.ToInt32(resultInfo["a14"]);
+		int token					= Convert.ToInt32(resultInfo["c06"]);
+		int pid						= Convert.ToInt32(resultInfo["a02"]);
+		int level					= Convert.ToInt32(resultInfo["a10"]);
+		int exp						= Convert.ToInt32(resultInfo["a11"]);
+		long cash					= Convert.ToInt64(resultInfo["a12"]);
+		long chip					= Convert.ToInt64(resultInfo["a13"]);
+		int ticket					= Convert.ToInt32(resultInfo["a15"]);
+		int ladderPoint				= Convert.ToInt32(resultInfo["a14"]);
 		string nickname				= Convert.ToString(resultInfo["a04"]);
-		bool isAlreadyPurchase		= Convert.ToBoolean(resultInfo["a28"]);
+		bool canPlayFreeSlotMachine	= Convert.ToBoolean(resultInfo["a28"]);
 		int lifeTimeBestScore		= Convert.ToInt32(resultInfo["a30"]);
 		int lifeTimeSingleShotCount	= Convert.ToInt32(resultInfo["a31"]);
 		int lifeTimeMaxCombo		= Convert.ToInt32(resultInfo["a32"]);
@@ -829,9 +829,9 @@ public class PhaseTitle : PhaseBase
 		int gutterballCount			= Convert.ToInt32(resultInfo["a26"]);
 		int lifeTimeSumScore		= Convert.ToInt32(resultInfo["a34"]);
 		// The server sends thousandths; e.g. 2500 becomes 2.5.
-		float loadedWeight			= Convert.ToInt32(resultInfo["a29"]) / 1000f;
+		float remainCollectTime		= Convert.ToInt32(resultInfo["a29"]) / 1000f;
 
-		bool isPurchase				= Convert.ToBoolean(resultInfo["a05"]);
+		bool isADFree				= Convert.ToBoolean(resultInfo["a05"]);
 		long registrationDate		= Convert.ToInt64(resultInfo["a27"]);
 		// A non-empty nickname is treated as a sign that Facebook is registered.
 		bool isRegistedFacebook		= false;
@@ -845,9 +845,9 @@ public class PhaseTitle : PhaseBase
 		// offset of 30 gives now minus 30 s.
 		double diffServerUTCTime = Convert.ToInt64(resultInfo["a41"]);
 
-		AccountManager.Instance.Login(m_isNewUser, grade,
-		                              win, normalCurrency, premiumCurrency, lastWinNormalCurrency, lastWinPremiumCurrency, damage, pinbreak,
-		                              isAlreadyPurchase, isRegistedFacebook, isPurchase,
+		AccountManager.Instance.Login(m_isNewUser, token,
+		                              pid, level, exp, cash, chip, ticket, ladderPoint,
+		                              canPlayFreeSlotMachine, isRegistedFacebook, isADFree,
 									  DateTime.Now.AddSeconds(-diffServerUTCTime));
 		
 		// Lifetime play time comes in minutes and is passed in seconds, e.g. 90 becomes 5400.
@@ -856,7 +856,7 @@ public class PhaseTitle : PhaseBase
 		                                        reporterCount, bestReportCount, slotTotalCount, slotTotalRewardCount,
 		                                        lifeTimeSumScore, gutterballCount, registrationDate);
 
-		AccountManager.Instance.SetRemainCollectTime(loadedWeight);
+		AccountManager.Instance.SetRemainCollectTime(remainCollectTime);
 
 		int inviteFriendCount = Convert.ToInt32(resultInfo["a35"]);
 		AccountManager.Instance.SetInviteFriendCount(inviteFriendCount);

@@ -31,7 +31,7 @@ public class ShopInfoManager
     /// Keyed by package ID. Several rows that share an ID together make one package, kept in file
     /// order.
     /// </summary>
-    Dictionary<int, List<PackageItemInfo>> m_listPackageItemInfo = new Dictionary<int, List<PackageItemInfo>>();
+    Dictionary<int, List<PackageItemInfo>> m_dictPackageItemInfo = new Dictionary<int, List<PackageItemInfo>>();
     List<BallShopProductInfo> m_listBallProductInfo = new List<BallShopProductInfo>();
     List<PinShopProductInfo> m_listPinProductInfo = new List<PinShopProductInfo>();
     List<IngameItemProductInfo> m_listIngameItemProductInfo = new List<IngameItemProductInfo>();
@@ -238,7 +238,7 @@ public class ShopInfoManager
 
     void LoadPackageItemInfo()
     {
-        m_listPackageItemInfo.Clear();
+        m_dictPackageItemInfo.Clear();
 
         byte[] cipherBytes = ResourceManager.Instance.GetCacheData(packageiteminfo_filename);
         byte[] plainBytes = GalnevexCommon.Galnevex_Xts.Decrypt(cipherBytes);
@@ -286,9 +286,9 @@ public class ShopInfoManager
 
 				// Creates the list on the first row with a given ID, then appends the later rows
 				// to it.
-				if (m_listPackageItemInfo.ContainsKey(id) == false)
-					m_listPackageItemInfo.Add (id, new List<PackageItemInfo>());
-				m_listPackageItemInfo[id].Add (new PackageItemInfo (id, packageItemType, itemId, retailAmount, amount, iconId));
+				if (m_dictPackageItemInfo.ContainsKey(id) == false)
+					m_dictPackageItemInfo.Add (id, new List<PackageItemInfo>());
+				m_dictPackageItemInfo[id].Add (new PackageItemInfo (id, packageItemType, itemId, retailAmount, amount, iconId));
 
             }
         }
@@ -577,8 +577,8 @@ public class ShopInfoManager
     /// </summary>
     public PackageItemInfo[] GetPackageItemInfos(int packageID)
     {
-        if (m_listPackageItemInfo.ContainsKey(packageID))
-            return m_listPackageItemInfo[packageID].ToArray();
+        if (m_dictPackageItemInfo.ContainsKey(packageID))
+            return m_dictPackageItemInfo[packageID].ToArray();
         else
             return null;
     }
@@ -589,11 +589,11 @@ public class ShopInfoManager
 	/// </summary>
 	public PackageItemInfo GetPackageItemInfo(int packageID)
 	{
-		if (m_listPackageItemInfo.ContainsKey(packageID))
+		if (m_dictPackageItemInfo.ContainsKey(packageID))
 		{
-			if(m_listPackageItemInfo[packageID].Count == 0 )
+			if(m_dictPackageItemInfo[packageID].Count == 0 )
 				return null;
-			return m_listPackageItemInfo[packageID][0];
+			return m_dictPackageItemInfo[packageID][0];
 		}
 		else
 			return null;
@@ -620,15 +620,15 @@ public class ShopInfoManager
     /// </summary>
     public string GetStoreCost(string storeProductId, float defaultcost)
     {
-        string storeKString = InAppManager.Instance.GetStoreProductFormatedPrice(storeProductId);
+        string storePrice = InAppManager.Instance.GetStoreProductFormatedPrice(storeProductId);
 
-        if (String.IsNullOrEmpty(storeKString))
+        if (String.IsNullOrEmpty(storePrice))
         {
             return Localization.instance.Get("ShopProductSlot_Cost_Store", "$", defaultcost);
         }
         else
         {
-            return storeKString;
+            return storePrice;
         }
     }
 

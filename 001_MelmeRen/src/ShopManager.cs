@@ -449,8 +449,8 @@ public class ShopManager
     {
         ShopUI.Instance.ClosePurchasingPopup();
 
-        CashShopInfo param1 = m_processProductInfo;
-        long param2 = m_processProductParam1;
+        CashShopInfo info = m_processProductInfo;
+        long param1 = m_processProductParam1;
 
         // Pending state is cleared before anything else runs, so IsProcessing is already false
         // when listeners fire and a callback can start a new purchase.
@@ -465,24 +465,24 @@ public class ShopManager
 
             if (m_purchaseCompleteDelegate != null)
             {
-                m_purchaseCompleteDelegate(false, param1);
+                m_purchaseCompleteDelegate(false, info);
             }
         }
-        else if (param1 != null)
+        else if (info != null)
         {
             // Goods are credited and refresh kinds recorded before the UI and listeners hear of
             // the success. A restored purchase (no product pending here) is granted by the title.
-            PurchaseComplete(param1, param2, true);
+            PurchaseComplete(info, param1, true);
 
-            ShopUI.Instance.PurchaseSuccess(param1);
+            ShopUI.Instance.PurchaseSuccess(info);
 
             if (m_purchaseCompleteDelegate != null)
             {
-                m_purchaseCompleteDelegate(true, param1);
+                m_purchaseCompleteDelegate(true, info);
             }
 
             AccountManager.Instance.ADFree();
-            AnalyticsManager.Instance.PurchaseShop(param1.productId, param1.productId, param1.price);
+            AnalyticsManager.Instance.PurchaseShop(info.productId, info.productId, info.price);
         }
     }
 

@@ -72,7 +72,7 @@ public class TwitterPostScreenShot : MonoBehaviour
         m_canPost = false;
 
         string strTime = PlayerPrefs.GetString(PlayerPrefs_PrevPostTime, string.Empty);
-        var currentTimespan = DateTime.Now;
+        var now = DateTime.Now;
 
         if (string.IsNullOrEmpty(strTime))
         {
@@ -80,9 +80,9 @@ public class TwitterPostScreenShot : MonoBehaviour
         }
         else
         {
-            var timeSpan = DateTime.Parse(strTime);
+            var prevPostTime = DateTime.Parse(strTime);
 
-            if ((currentTimespan - timeSpan).Days >= 1)
+            if ((now - prevPostTime).Days >= 1)
             {
                 m_canPost = true;
             }            
