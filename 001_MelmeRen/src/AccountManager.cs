@@ -555,7 +555,7 @@ public class AccountManager
 	/// E.g. 25 tickets with MinTicket 10 gives 2 plays, plus 1 when the free slot is available, for
 	/// 3.
 	/// </summary>
-	public int MinigamePlayPossibleCount					{ get { int minigamePossibleCount = (int)m_ticket / SlotMachineInfoManager.Instance.MinTicket; if( CanPlayFreeSlotMachine ) minigamePossibleCount++; return minigamePossibleCount; } }
+	public int MinigamePlayPossibleCount					{ get { int minigamePossibleCount = m_ticket / SlotMachineInfoManager.Instance.MinTicket; if( CanPlayFreeSlotMachine ) minigamePossibleCount++; return minigamePossibleCount; } }
 	/// <summary>
 	/// E.g. 250 cash with NeedCash 100 gives 2 spins; the remainder is dropped.
 	/// </summary>

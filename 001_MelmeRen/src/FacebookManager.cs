@@ -212,11 +212,7 @@ public class FacebookManager : MonoBehaviour
 		
 		m_payCompleteDelegate = payCompleteDelegate;
 		
-		int _quantity = quantity;
-		
-		FacebookDelegate _callback = OnPayCallback;
-		
-		FB.Canvas.Pay (productUrl : productUrl, action : "purchaseitem", quantity : _quantity, quantityMin : null, quantityMax : null, requestId : requestId, pricepointsOverride : null, testCurrency : null, callback : _callback);
+		FB.Canvas.Pay (productUrl : productUrl, action : "purchaseitem", quantity : quantity, quantityMin : null, quantityMax : null, requestId : requestId, pricepointsOverride : null, testCurrency : null, callback : OnPayCallback);
 	}
 	
 	public void GetUserName (string facebookId, GetUserNameCompleteDelegate getUserNameCompleteDelegate)

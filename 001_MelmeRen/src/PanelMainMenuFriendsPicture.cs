@@ -69,7 +69,7 @@ public class PanelMainMenuFriendsPicture : MonoBehaviourObject
 		{
 			// Picking and removing from the copy gives distinct friends, e.g. 10 friends yields 4
 			// different ones.
-			FriendInfo info = friendInfo[(int)UnityEngine.Random.Range(0, friendInfo.Count)];
+			FriendInfo info = friendInfo[UnityEngine.Random.Range(0, friendInfo.Count)];
 			friendInfo.Remove(info);
 
 			MakeSlot(info);

@@ -63,9 +63,7 @@ public class PanelPopupMissionClear : UIPopupPanel
 	
 	void MakeRewardSlot(MissionRewardInfo info)
 	{
-		GameObject resource = rewardSlot;
-		
-		GameObject go = Instantiate(resource) as GameObject;
+		GameObject go = Instantiate(rewardSlot) as GameObject;
 		go.SetActive(true);
 		
 		PanelPopupMissionClearRewardSlot slot = go.GetComponent<PanelPopupMissionClearRewardSlot>();

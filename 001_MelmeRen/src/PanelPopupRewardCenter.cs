@@ -409,8 +409,7 @@ public class PanelPopupRewardCenter : UIPopupPanel
                 slotWakeupFriend.SetActive(ShardConfigInfo.Instance.CanRecvAdReward && AccountManager.Instance.IsFacebookLogin);
 
                 // 트위터 버튼
-                bool isTwitterLogin = false;
-                isTwitterLogin = TwitterBinding.isLoggedIn();
+                bool isTwitterLogin = TwitterBinding.isLoggedIn();
 
                 if (ShardConfigInfo.Instance.CanRecvReward)
                 {

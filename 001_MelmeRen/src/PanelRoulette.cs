@@ -255,7 +255,7 @@ public class PanelRoulette : UIPopupPanel {
 		labelAutoSpinCost.text = (autoSpinCount * spinCost).ToString();
 
 		// label balloon
-		labelAutoSpinBalloon.text = Localization.instance.Get ("PanelRoulette_LabelAutoSpin", System.Convert.ToInt32 (autoSpinCount));
+		labelAutoSpinBalloon.text = Localization.instance.Get ("PanelRoulette_LabelAutoSpin", autoSpinCount);
 	}
 
 	void Play(PhaseMinigameRullet.State state) {

@@ -64,12 +64,12 @@ public class PanelShopPinSlot : MonoBehaviour
 
 		// A sale badge shows only for pins not owned and with a nonzero sale percentage.
 		bool isSalePin	= !isMyPin
-							&& this.m_pinShopProductInfo.salePercentage != 0 ? true : false;
+							&& this.m_pinShopProductInfo.salePercentage != 0;
 
 
 
 		bool isCashItem			= ( this.m_pinShopProductInfo.buyCostType == CommonDefine.CostType.Cash );
-		int cost				= (int)this.m_pinShopProductInfo.buyCostValue;
+		int cost				= this.m_pinShopProductInfo.buyCostValue;
 
 		// Owned pins show Select, or In Use when equipped, instead of Buy.
 		this.btnBuy.SetActive( isMyPin == false );
@@ -116,7 +116,7 @@ public class PanelShopPinSlot : MonoBehaviour
 	private bool IsBuyPossible()
 	{
 		bool isCashItem	= ( this.m_pinShopProductInfo.buyCostType == CommonDefine.CostType.Cash );
-		int cost		= (int)this.m_pinShopProductInfo.buyCostValue;
+		int cost		= this.m_pinShopProductInfo.buyCostValue;
 
 		// Compares the cost against the balance of the matching currency only.
 		if( true == isCashItem

@@ -102,7 +102,6 @@ public class PanelSlotMachineSlotLines : MonoBehaviour
 		// 당첨 라인 만들어주기
 		System.Collections.Generic.List<int> iconList = new System.Collections.Generic.List<int>(new int[] { icon0, icon1, icon2 });
 		float stopTime = 0.0f;
-		int i = 0;
 		foreach (PanelSlotMachineSlotLine panelSlotMachineSlotLine in panelSlotMachineSlotLines)
 		{
 			int randomIndex = UnityEngine.Random.Range(0, iconList.Count);
@@ -116,7 +115,6 @@ public class PanelSlotMachineSlotLines : MonoBehaviour
 			}
 			panelSlotMachineSlotLine.Stop(iconNumber, defalutStopTime + stopTime);
 			stopTime += stopDelay;
-			i++;
 		}
 		m_isStoping = true;
 		// This equals the last reel's stop time: 1.5 + 0.3·(n−1). With three reels that is 2.1

@@ -188,8 +188,6 @@ public class PanelStageSelect : UIPopupPanel
         {
             if(tempSlot._activeSelf == false ) continue;
 
-            StageInfo info = tempSlot.GetStageInfo();
-
             slot = tempSlot;
             index++;
             break;

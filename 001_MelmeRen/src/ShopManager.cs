@@ -309,7 +309,7 @@ public class ShopManager
                     break;
                 case CommonDefine.PackageItemType.Ball:
                     {
-                        EquipmentManager.Instance.AddBall((int)info.itemId);
+                        EquipmentManager.Instance.AddBall(info.itemId);
                         refreshData = CommonDefine.ChangeActorData.Ball;
                     }               
                     break;
