@@ -271,9 +271,9 @@ public class AccountManager
 	{
 		m_level					= level;
 		
-		// The event fires only when the level is set to exactly 5; jumping past 5 does not fire
-		// it.
-		if( level == 5)
+		// The event fires only when the level is set to exactly that level; jumping past it does
+		// not fire it.
+		if( level == BowlingDefine.fiksu_customevent_level)
 		{
 			Fiksu.UploadCustomEvent();
 		}

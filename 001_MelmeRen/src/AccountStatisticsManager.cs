@@ -21,7 +21,6 @@ public class AccountStatisticsManager
 	}
 
 	private const string	playerprefs_statistics	= "as{0}";		// uid
-	private const int		latestGameCount			= 5;
 
 	// From the login, plus this session.
 	private float			m_playTime			= 0.0f;		// seconds
@@ -162,9 +161,9 @@ public class AccountStatisticsManager
 
 		List<object> games = GetList("games");
 		games.Insert(0, new Dictionary<string, object> { { "win", isWin ? 1 : (isDraw ? 0 : -1) }, { "fb", facebookId }, { "name", name } });
-		if (games.Count > latestGameCount)
+		if (games.Count > BowlingDefine.latestGameCount)
 		{
-			games.RemoveAt(latestGameCount);
+			games.RemoveAt(BowlingDefine.latestGameCount);
 		}
 
 		Save();
@@ -249,7 +248,7 @@ public class AccountStatisticsManager
 	public int HighScore10Frame			{ get { return (int)Get("high10"); } }
 
 	/// <summary>
-	/// Newest first, at most latestGameCount.
+	/// Newest first, at most BowlingDefine.latestGameCount.
 	/// </summary>
 	public LatestGameInfo[] LatestGameInfos
 	{

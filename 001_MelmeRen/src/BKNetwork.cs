@@ -77,7 +77,7 @@ public class BKNetwork : MonoBehaviour
 	private DateTime m_serverTime = DateTime.Now;
 	private float m_serverTimeAt;
 	// Never notified: the first stage select asks at once.
-	private float m_lastNotifyOnlineFriendsTime = -300f;
+	private float m_lastNotifyOnlineFriendsTime = -BowlingDefine.requestOnlineFriendStageInfoDelayTime;
 	private string m_nextServerIP = string.Empty;
 	private int m_nextServerPort;
 

@@ -118,7 +118,7 @@ public class BowlingBall : MonoBehaviourObject
             { 
                 // The ball travels toward negative z, so forward speed is -velocity.z; below 1.5
                 // units/s the throw ends, e.g. velocity.z -1.2 gives speed 1.2 and ends it.
-                if (-_rigidbody.velocity.z < 1.5f)
+                if (-_rigidbody.velocity.z < BowlingDefine.ballMinimumSpeed)
                 { 
                     Processed();
                 }

@@ -49,7 +49,7 @@ public class BowlingBallAudio : MonoBehaviourObject
             {
                 // Same 1.5 units/s cutoff BowlingBall uses to end a throw, so the rolling sound
                 // stops when the throw does.
-                if (-_rigidbody.velocity.z < 1.5f)
+                if (-_rigidbody.velocity.z < BowlingDefine.ballMinimumSpeed)
                 {
                     AudioManager.Instance.StopAudioClip(ballAudioClip);
                 }

@@ -62,7 +62,7 @@ public class PanelChatSelect : MonoBehaviourObject
 		
 		// There are 36 fixed chat indices. On the game-result screen only those listed in
 		// gameresult_chat_msg_numbers are made.
-		for( int i=0; i<36; ++i )
+		for( int i=0; i<BowlingDefine.networkChatCount; ++i )
 		{
 			if( isPhaseGameResult )
 			{

@@ -68,7 +68,7 @@ public class PanelGameTopBonus : MonoBehaviourObject
 		{
 			labelIngameItem.text = Localization.instance.Get("GameTop_Bonus_Amount", info.amount);
 			// Shows the size-up icon only for item id 4; any other item id hides it.
-			sizeUpItemObject.SetActive(info.itemId == 4);
+			sizeUpItemObject.SetActive(info.itemId == (int)CommonDefine.InGameItem.SizeUp);
 			PlayAnimationAndStop(ingameitemAnim, ingameitemInAnimName);
 		}
 			break;

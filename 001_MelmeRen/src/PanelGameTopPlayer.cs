@@ -279,7 +279,7 @@ public class PanelGameTopPlayer : MonoBehaviour
 	{
 		// Shows a chat message on this panel only when its player sent it.
 		if (m_bowlingPlayer.PID == nUserPID)
-			panelChat.Play(strMessage, 4f);
+			panelChat.Play(strMessage, BowlingDefine.defaultChatTime);
 	}
 	
 	// WaitAndHurryUp
@@ -291,7 +291,7 @@ public class PanelGameTopPlayer : MonoBehaviour
 		if (waitTime > 0)
 		{
 			yield return new WaitForSeconds(waitTime);
-			panelChat.Play("Game_Chat_29", 4f);
+			panelChat.Play("Game_Chat_29", BowlingDefine.defaultChatTime);
 		}
 	}
 }

@@ -30,10 +30,10 @@ public class PanelGameTopSingle : PanelGameTopBase
 
 		panelGameTopSingleReward.Play();
 
-		// Indices 0 to 2 assume the base class sized m_canUseItem to at least three.
-		m_canUseItem[0] = true;
-		m_canUseItem[1] = true;
-		m_canUseItem[2] = true;
+		// These assume the base class sized m_canUseItem to at least three.
+		m_canUseItem[(int)GameItemType.SizeUp] = true;
+		m_canUseItem[(int)GameItemType.Nogutter] = true;
+		m_canUseItem[(int)GameItemType.Rewind] = true;
 	}
 
 	protected override void OnStopGame()

@@ -114,12 +114,12 @@ public class PanelPopupFriendProfile : UIPopupPanel
 
         spriteTier.spriteName = RankManager.Instance.GetTierSpriteName(m_bowlingPlayer.RankingTier);
         // Tier 0 means unranked. The tier sprite and the unranked marker are mutually exclusive.
-        spriteTier.gameObject.SetActive(0 != m_bowlingPlayer.RankingTier);
+        spriteTier.gameObject.SetActive(RankManager.UnrankedTier != m_bowlingPlayer.RankingTier);
 
-        goUnranked.SetActive(0 == m_bowlingPlayer.RankingTier);
+        goUnranked.SetActive(RankManager.UnrankedTier == m_bowlingPlayer.RankingTier);
 
         // Only tier 1 shows the numeric rank position.
-        if(m_bowlingPlayer.RankingTier == 1)
+        if(m_bowlingPlayer.RankingTier == RankManager.TopTier)
         {
             labelRankNumber.gameObject.SetActive(true);
 

@@ -39,8 +39,8 @@ public class PanelPopupGiftbox : UIPopupPanel
         rewardTicket.SetActive(m_giftBoxInfo.giftType == CommonDefine.GiftType.Ticket);
         // Consume items are shown only for item ids 4 and 5. Any other consume item id shows no
         // reward icon.
-        rewardIngameItemSizeUp.SetActive((m_giftBoxInfo.giftType == CommonDefine.GiftType.ConsumeItem) && (m_giftBoxInfo.itemId == 4));
-        rewardIngameItemNoGutter.SetActive((m_giftBoxInfo.giftType == CommonDefine.GiftType.ConsumeItem) && (m_giftBoxInfo.itemId == 5));
+        rewardIngameItemSizeUp.SetActive((m_giftBoxInfo.giftType == CommonDefine.GiftType.ConsumeItem) && (m_giftBoxInfo.itemId == (int)CommonDefine.InGameItem.SizeUp));
+        rewardIngameItemNoGutter.SetActive((m_giftBoxInfo.giftType == CommonDefine.GiftType.ConsumeItem) && (m_giftBoxInfo.itemId == (int)CommonDefine.InGameItem.NoGutter));
 
         texBall.gameObject.SetActive(m_giftBoxInfo.giftType == CommonDefine.GiftType.Ball);
         if (m_giftBoxInfo.giftType == CommonDefine.GiftType.Ball)

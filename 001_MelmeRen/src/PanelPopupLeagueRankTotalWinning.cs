@@ -61,7 +61,7 @@ public class PanelPopupLeagueRankTotalWinning : MonoBehaviour
         CRankingInfo myInfo = RankManager.Instance.MyInfo(RankingType.Multi);
 
         // Not yet placed this season: no tier icon, no rank, no winnings.
-        bool isRanked = !RankManager.Instance.Unranked(RankingType.Multi) && myInfo.Tier != 0;
+        bool isRanked = !RankManager.Instance.Unranked(RankingType.Multi) && myInfo.Tier != RankManager.UnrankedTier;
         spriteTier.gameObject.SetActive(isRanked);
         goNoRank.SetActive(!isRanked);
         if (isRanked)

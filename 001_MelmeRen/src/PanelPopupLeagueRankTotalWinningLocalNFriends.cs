@@ -63,8 +63,8 @@ public class PanelPopupLeagueRankTotalWinningLocalNFriends : MonoBehaviour
 	IEnumerator UpdateRank()
 	{
 		// Page 2 gives start index 21, so the request covers ranks 21 to 40.
-		int rankStartIndex = (m_pageNumber - 1) * 20 + 1;
-		RankManager.Instance.RequestRankingList(MelmeRen.RankingType.Multi, m_rankType, rankStartIndex, rankStartIndex + 20 - 1);
+		int rankStartIndex = (m_pageNumber - 1) * RankManager.MaxSlotCountPerPage + 1;
+		RankManager.Instance.RequestRankingList(MelmeRen.RankingType.Multi, m_rankType, rankStartIndex, rankStartIndex + RankManager.MaxSlotCountPerPage - 1);
 
 		// Waits one frame before destroying the old slots, so the click handler of the old button
 		// that started this page has returned first.
@@ -90,7 +90,7 @@ public class PanelPopupLeagueRankTotalWinningLocalNFriends : MonoBehaviour
 			List<MelmeRen.CRankingUserData> pageInfos = new List<MelmeRen.CRankingUserData>();
 			// Only the current page's 20 entries are taken from the returned list; a short last
 			// page stops at infos.Count.
-			for (int i = 20 * (m_pageNumber - 1); i < 20 * m_pageNumber && i < infos.Count; ++i)
+			for (int i = RankManager.MaxSlotCountPerPage * (m_pageNumber - 1); i < RankManager.MaxSlotCountPerPage * m_pageNumber && i < infos.Count; ++i)
 			{
 				pageInfos.Add(infos[i]);
 			}
@@ -107,7 +107,7 @@ public class PanelPopupLeagueRankTotalWinningLocalNFriends : MonoBehaviour
 
 			// At most five pages are offered, and a page with fewer than 20 rows is taken as the
 			// last one.
-			if (m_pageNumber != 5 && pageInfos.Count == 20)
+			if (m_pageNumber != RankManager.MaxPageCount && pageInfos.Count == RankManager.MaxSlotCountPerPage)
 			{
 				MakeNextButtonSlot();
 			}

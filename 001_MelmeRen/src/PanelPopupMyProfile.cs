@@ -177,8 +177,8 @@ public class PanelPopupMyProfile : UIPopupPanel
             {
                 spriteTier.spriteName = RankManager.Instance.GetTierSpriteName(myRankingInfo.Tier);
                 // Tier 0 means unranked: the unranked marker replaces the tier sprite.
-                this.spriteTier.gameObject.SetActive(0 != myRankingInfo.Tier);
-                goUnranked.SetActive(0 == myRankingInfo.Tier);
+                this.spriteTier.gameObject.SetActive(RankManager.UnrankedTier != myRankingInfo.Tier);
+                goUnranked.SetActive(RankManager.UnrankedTier == myRankingInfo.Tier);
                 // The numeric overall rank is shown only for top tier players.
                 if (RankManager.Instance.IsTopTier(MelmeRen.RankingType.Multi))
                 {

@@ -33,7 +33,7 @@ public class PanelPopupRankChange : UIPopupPanel
 
         // Tier 1 is the top and 0 is unranked, so a smaller tier number other than 0, or any tier
         // after being unranked, is a promotion.
-        bool isUp = (curInfo.Tier != 0) && (prevInfo.Tier == 0 || curInfo.Tier < prevInfo.Tier);
+        bool isUp = (curInfo.Tier != RankManager.UnrankedTier) && (prevInfo.Tier == RankManager.UnrankedTier || curInfo.Tier < prevInfo.Tier);
         goUp.SetActive(isUp);
         goDown.SetActive(!isUp);
     }
@@ -51,6 +51,6 @@ public class PanelPopupRankChange : UIPopupPanel
     void SetTierSprite(UISprite sprite, int tier)
     {
         sprite.spriteName = RankManager.Instance.GetTierSpriteName(tier);
-        sprite.gameObject.SetActive(tier != 0);
+        sprite.gameObject.SetActive(tier != RankManager.UnrankedTier);
     }
 }

@@ -43,7 +43,7 @@ public class PanelPopupRankFriendProfile : UIPopupPanel
 
         // Tier 0 has no icon; rank 0 means not ranked.
         spriteTier.spriteName = RankManager.Instance.GetTierSpriteName(m_data.Tier);
-        spriteTier.gameObject.SetActive(m_data.Tier != 0);
+        spriteTier.gameObject.SetActive(m_data.Tier != RankManager.UnrankedTier);
         labelRankNumber.text = (m_data.Ranking == 0) ? "-" : CommonDefine.NumberToRankString(m_data.Ranking);
         labelTotalWinning.text = CommonDefine.NumberToString(m_data.Score, true);
     }

@@ -245,10 +245,10 @@ public class PanelRoulette : UIPopupPanel {
 		labelSpinCost.text = spinCost.ToString();
 		
 		// auto spin max count
-		int autoSpinCount = Mathf.Min((int)(AccountManager.Instance.Cash / RouletteInfoManager.Instance.NeedCash), 10);
+		int autoSpinCount = Mathf.Min((int)(AccountManager.Instance.Cash / RouletteInfoManager.Instance.NeedCash), MaxAutoSpinCount);
 		
 		if (autoSpinCount == 0) {
-			autoSpinCount = 10;	
+			autoSpinCount = MaxAutoSpinCount;	
 		}
 
 		// total need cash
@@ -446,8 +446,8 @@ public class PanelRoulette : UIPopupPanel {
 			}
 		} else if (go == btnAutoSpin) {
 			if (m_playSpinDelegate != null) {
-				// Same count as the auto spin label but without the 10 fallback, so it can pass 0.
-				int autoCount = Mathf.Min((int)(AccountManager.Instance.Cash / RouletteInfoManager.Instance.NeedCash), 10);
+				// Same count as the auto spin label but without the fallback to the maximum, so it can pass 0.
+				int autoCount = Mathf.Min((int)(AccountManager.Instance.Cash / RouletteInfoManager.Instance.NeedCash), MaxAutoSpinCount);
 					
 				m_playSpinDelegate(autoCount);
 			}

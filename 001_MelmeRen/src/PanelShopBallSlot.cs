@@ -109,7 +109,7 @@ public class PanelShopBallSlot : MonoBehaviour {
 			
 		// displayType 2 marks a ball that is only won through the spin minigame, so buy and unlock
 		// are hidden.
-		bool isSpin = m_ballShopProductInfo.displayType == 2;
+		bool isSpin = m_ballShopProductInfo.displayType == CommonDefine.ProductDisplayType.SpinItem;
 		bool isMine = EquipmentManager.Instance.IsMyBall(m_ballShopProductInfo.ballId);
 		bool isCurrent = EquipmentManager.Instance.CurrentBallId == m_ballShopProductInfo.ballId;
 		// A ball counts as locked only when it is not owned and the player's level is below

@@ -50,7 +50,7 @@ public class PanelShopBallTapBall : MonoBehaviourObject {
 		foreach (BallShopProductInfo info in infos)
 		{
 			// Products with displayType 0 are listed only when the player already owns that ball.
-			if ( info.displayType == 0 && !EquipmentManager.Instance.IsMyBall(info.ballId) ) {
+			if ( info.displayType == CommonDefine.ProductDisplayType.NoShow && !EquipmentManager.Instance.IsMyBall(info.ballId) ) {
 				continue;
 			}
 			GameObject	slot	= MakeSlot(info);

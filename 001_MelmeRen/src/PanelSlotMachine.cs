@@ -355,7 +355,7 @@ public class PanelSlotMachine : UIPopupPanel
 	private void OnAutoSpin()
 	{
 		if (m_startSlotDelegate != null)
-			m_startSlotDelegate(10);
+			m_startSlotDelegate(BowlingDefine.autoslot_playcount);
 	}
 
 	/// <summary>

@@ -121,10 +121,10 @@ public class PanelSlotMachineTotalWinning : MonoBehaviourObject
 
         AudioManager.Instance.PlayAudioClip(totalWinningAudioClip);
         StartCoroutine(PlayAudioClip(winAudioClip[(int)type], winAudioClipDelay[(int)type]));
-        StartCoroutine(PlayAudioClip(chipUpAudioClip,  0.0f));
+        StartCoroutine(PlayAudioClip(chipUpAudioClip,  chipLabelAnimDelayNoBonusStart));
         // This second chip sound lines up with the start of the bonus count-up stage.
         StartCoroutine(PlayAudioClip(chipUpAudioClip,  chipLabelAnimDelayBonusStart));
-        StartCoroutine(UIUtility.ChipLabelAnim(chipLabel, 0.0f, chipLabelAnimDelayNoBonusEnd, 0, defaultChip, true));
+        StartCoroutine(UIUtility.ChipLabelAnim(chipLabel, chipLabelAnimDelayNoBonusStart, chipLabelAnimDelayNoBonusEnd, 0, defaultChip, true));
         // The second stage starts from defaultChip, where the first stage ended, so the number
         // continues without jumping back.
         StartCoroutine(UIUtility.ChipLabelAnim(chipLabel, chipLabelAnimDelayBonusStart, chipLabelAnimDelayBonusEnd, defaultChip, finalChip, false));

@@ -78,7 +78,7 @@ public class PanelStageSelect : UIPopupPanel
 
         // Online friend stage info is requested again only when the last notification is more than
         // 300 seconds old.
-        if(BKNetwork.Instance.LastNotifyOnlineFriendsTime + 300f < TimeHelper.realtimeSinceStartup)
+        if(BKNetwork.Instance.LastNotifyOnlineFriendsTime + BowlingDefine.requestOnlineFriendStageInfoDelayTime < TimeHelper.realtimeSinceStartup)
         {
             BKNetwork.Instance.RequestOnlineFriendStageInfo();
         }

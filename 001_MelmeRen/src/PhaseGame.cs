@@ -195,7 +195,7 @@ public class PhaseGame : PhaseBase {
 	/// </summary>
 	void UpdateRound() {
 		if(!m_isProcessed && bowlingBall.IsProcessed) {
-			m_endRoundTime = TimeHelper.time + 2.2f;
+			m_endRoundTime = TimeHelper.time + BowlingDefine.nextRoundTimeDelay;
 			m_isProcessed = true;
 
 			gameUI.ProcessedBall();
@@ -341,7 +341,7 @@ public class PhaseGame : PhaseBase {
 			if(p.IsMine) {
 				myScore = p.ScoreBoard.TotalScore;
 				// A perfect game counts for the perfect-game flag only on a 10-frame scoreboard.
-				isMyPerfectGame = p.ScoreBoard.IsPerfectGame && p.ScoreBoard.MaxFrame == 10;
+				isMyPerfectGame = p.ScoreBoard.IsPerfectGame && p.ScoreBoard.MaxFrame == BowlingDefine.maxFrame;
 			}
 			else {
 				oppScore = p.ScoreBoard.TotalScore;
@@ -370,13 +370,13 @@ public class PhaseGame : PhaseBase {
 	void PlayTutorial() {
 		// Tutorials show only in frame 1 and only for an account that has never finished a
 		// tutorial.
-		if(m_currentPlayer.CurrentFrame == 1 && AccountManager.Instance.TutorialPlayCount < 1) {
+		if(m_currentPlayer.CurrentFrame == 1 && AccountManager.Instance.TutorialPlayCount < BowlingDefine.tutorialPlayCount) {
 			gameUI.PlayTutorial();
 		}
 	}
 
 	void PlayPlayingTutorial() {
-		if(m_currentPlayer.CurrentFrame == 1 && AccountManager.Instance.TutorialPlayCount < 1) {
+		if(m_currentPlayer.CurrentFrame == 1 && AccountManager.Instance.TutorialPlayCount < BowlingDefine.tutorialPlayCount) {
 			gameUI.PlayPlayingTutorial();
 		}
 	}
@@ -484,20 +484,20 @@ public class PhaseGame : PhaseBase {
 	}
 
 	IEnumerator WaitAndUpdateUserPing() {
-		yield return new WaitForSeconds(2f);
+		yield return new WaitForSeconds(BowlingDefine.user_ping_time);
 
 		UpdateUserPing();
 	}
 
 	IEnumerator WaitAndTimeoutPing() {
-		yield return new WaitForSeconds(2f);
+		yield return new WaitForSeconds(BowlingDefine.user_ping_time);
 
 		BowlingPlayer[] players = BowlingPlayerManager.Instance.Players;
 
 		foreach(BowlingPlayer p in players) {
 			if(p.IsMine) {
 				// With no reply in 2 s, the local player's ping is set to 600.
-				p.SetPing(600);
+				p.SetPing(BowlingDefine.bad_ping);
 			}
 		}
 	}

@@ -361,12 +361,12 @@ public class PhaseGameResult : PhaseBase
 
 		// Tier 1 is the top tier; this popup shows only when the player was already in it and
 		// moved to a smaller ranking number.
-		if (prevRecord.Tier != 1)
+		if (prevRecord.Tier != RankManager.TopTier)
 		{
 			return;
 		}
 
-		if (record.Tier != 1)
+		if (record.Tier != RankManager.TopTier)
 		{
 			return;
 		}

@@ -241,11 +241,11 @@ public class PhaseMainmenu : PhaseBase
 			AdManager.Instance.CHARTBOOST.Show();
 			PlayerPrefs.SetInt(playerpref_crossbannerday, nDayCount);
 		}
-		else if (AccountManager.Instance.Level >= 3 && (nDayCount > nLastDay && AccountManager.Instance.GamePlayCount >= 1))
+		else if (AccountManager.Instance.Level >= BowlingDefine.admob_fullbanner_startgame_limitlevel && (nDayCount > nLastDay && AccountManager.Instance.GamePlayCount >= BowlingDefine.admob_fullbanner_startgame_playcount))
 		{
 			AdManager.Instance.ADMOB.CreateInstitial();
 		}
-		else if (AccountManager.Instance.Level >= 5 && (AccountManager.Instance.GamePlayCount >= (m_lastAdPlayCount + 5)))
+		else if (AccountManager.Instance.Level >= BowlingDefine.admob_fullbanner_exitgame_limitlevel && (AccountManager.Instance.GamePlayCount >= (m_lastAdPlayCount + BowlingDefine.admob_fullbanner_exitgame_count)))
 		{
 			AdManager.Instance.ADMOB.CreateInstitial();
 		}

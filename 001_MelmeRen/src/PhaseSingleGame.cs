@@ -122,7 +122,7 @@ public class PhaseSingleGame : PhaseBase
 		{
 			// After the ball settles, the round ends 2.2 seconds later so the pins can be seen
 			// falling.
-			m_endRoundTime = TimeHelper.time + 2.2f;
+			m_endRoundTime = TimeHelper.time + BowlingDefine.nextRoundTimeDelay;
 			m_isProcessed = true;
 			
 			gameUI.ProcessedBall();
@@ -236,7 +236,7 @@ public class PhaseSingleGame : PhaseBase
 	{
         int nTotalScore = m_currentPlayer.ScoreBoard.TotalScore;
 		// A perfect game counts only on a full 10-frame board.
-		bool isPerfectGame = m_currentPlayer.ScoreBoard.IsPerfectGame && m_currentPlayer.ScoreBoard.MaxFrame == 10;
+		bool isPerfectGame = m_currentPlayer.ScoreBoard.IsPerfectGame && m_currentPlayer.ScoreBoard.MaxFrame == BowlingDefine.maxFrame;
         
 		BowlingGameSystem.Instance.EndGame(nTotalScore, 0, isPerfectGame, true, 0);
 		BowlingPlayerManager.Instance.EndGame();
@@ -255,7 +255,7 @@ public class PhaseSingleGame : PhaseBase
 
     void PlayTutorial()
     {
-		if (m_currentPlayer.CurrentFrame == 1 && AccountManager.Instance.TutorialPlayCount < 1)
+		if (m_currentPlayer.CurrentFrame == 1 && AccountManager.Instance.TutorialPlayCount < BowlingDefine.tutorialPlayCount)
 		{
 			gameUI.PlayTutorial();
 		}
@@ -263,7 +263,7 @@ public class PhaseSingleGame : PhaseBase
 
 	void PlayPlayingTutorial()
 	{
-		if (m_currentPlayer.CurrentFrame == 1 && AccountManager.Instance.TutorialPlayCount < 1)
+		if (m_currentPlayer.CurrentFrame == 1 && AccountManager.Instance.TutorialPlayCount < BowlingDefine.tutorialPlayCount)
 		{
 			gameUI.PlayPlayingTutorial();
 		}
@@ -322,8 +322,7 @@ public class PhaseSingleGame : PhaseBase
         if (bResult)
         {
             RewindFrame(nStartFrameIdx);
-			// Rewinding is shown as item 100.
-			PlayItem(100);
+			PlayItem((int)CommonDefine.InGameItem.Rewind);
         }
     }
 

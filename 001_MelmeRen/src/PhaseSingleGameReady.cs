@@ -147,7 +147,7 @@ public class PhaseSingleGameReady : PhaseBase
 	void PlayTutorial()
 	{
 		// The tutorial panel is shown on the first three single games only.
-		if (AccountManager.Instance.SingleTutorialPlayCount < 3)
+		if (AccountManager.Instance.SingleTutorialPlayCount < BowlingDefine.singleplay_tutorial_playcount)
 		{
 			panelSingleplayTutorial.In();
 			

@@ -165,9 +165,9 @@ public class ShopUI : MonoBehaviour
         case CommonDefine.ProductType.InGameItem:
             {
                 PackageItemInfo packageItemInfo = ShopInfoManager.Instance.GetPackageItemInfo(info.packageItemID);
-                // Item id 4 gets its own size-up sound, while every other in-game item shares one
+                // The size-up item gets its own sound, while every other in-game item shares one
                 // clip.
-                if(packageItemInfo.itemId == 4)
+                if(packageItemInfo.itemId == (int)CommonDefine.InGameItem.SizeUp)
                 {
                     AudioManager.Instance.PlayAudioClip(inGameItemSizeUpAudioClip);
                 }

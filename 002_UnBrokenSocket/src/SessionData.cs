@@ -16,7 +16,7 @@ namespace UnBrokenSocket
 
         public SessionData()
         {
-            hostID = (HostID)0;
+            hostID = HostID.HostID_None;
             guid = "";
             message = "";
             type = SessionDataType.None;
