@@ -162,7 +162,7 @@ namespace StandIn.Server
                 List<Dictionary<string, string>> fees = GameTables.Rows("_RefSingleStageEntryFee").Where(r => r.Num("StageID") == stageId).ToList();
                 long plays = Math.Clamp(p.StagePlays.GetValueOrDefault(stageId) + 1, fees.Min(r => r.Num("PlayCnt")), fees.Max(r => r.Num("PlayCnt")));
                 Dictionary<string, string> fee = fees.First(r => r.Num("PlayCnt") == plays);
-                if (!p.FreeEntry && !Pay(a, fee.ContainsKey("CostType") ? fee.Num("CostType") : 1, fee.Num("EntryFee")))
+                if (!p.FreeEntry && !Pay(a, fee.ContainsKey("CostType") ? fee.Num("CostType") : (long)CommonDefine.CostType.Chip, fee.Num("EntryFee")))
                 {
                     s2c.JoinLaneAck(p.Host, ctx, false, WebServer.NotEnoughMoney);
                     return;
@@ -189,7 +189,7 @@ namespace StandIn.Server
             Player target = PlayerOf(uid);
             Account ta;
             Accounts.TryGetValue(uid, out ta);
-            int error = ta == null || target.Session == null || target.Lane != null || ta.Options.GetValueOrDefault(1) == "1" ? FriendBusy
+            int error = ta == null || target.Session == null || target.Lane != null || ta.Options.GetValueOrDefault((int)OptionManager.OptionType.BlockChallenge) == "1" ? FriendBusy
                 : target.Blocked.Contains(p.UID) ? (int)BowlingKingCommon.COMMON_ERROR_CODE.ERROR_FRIEND_BLOCK_MY_ACCOUNT : 0;
             if (error != 0)
             {
@@ -425,7 +425,7 @@ namespace StandIn.Server
                 if (single && endType == BowlingKingCommon.eLaneEndType.eLaneEndType_ShowDown)
                 {
                     Rank rank = Roll(p, RankingType.Single);
-                    if (lane.Stage.Num("RankingStageType") == 1) { rank.Stage1 = Math.Max(rank.Stage1, score); }
+                    if (lane.Stage.Num("RankingStageType") == (long)RankingStageType.Stage1) { rank.Stage1 = Math.Max(rank.Stage1, score); }
                     else { rank.Stage2 = Math.Max(rank.Stage2, score); }
                     rank.Score = rank.Stage1 + rank.Stage2;
                     rank.Games++;
@@ -556,9 +556,10 @@ namespace StandIn.Server
             if (p.Lane == null || p.Lane.State != BKNetwork.LaneState.Game) { return; }
             List<Dictionary<string, string>> rows = GameTables.Rows("_RefQuestionBoxItem");
             Dictionary<string, string> row = rows[random.Next(rows.Count)];
-            // QuestionBoxType 1 cash, 2 chip, 3 ticket, 4 item as RewardCostType 2, 1, 3, 4; 5 (tilt) credits nothing.
-            long[] costType = { 0, 2, 1, 3, 4, 0 };
-            Credit(p, a, costType[row.Num("Type")], (int)row.Num("ItemID"), row.Num("Amount"));
+            // Indexed by QuestionBoxType; the tilt reverse credits nothing.
+            CommonDefine.RewardCostType[] costType = { CommonDefine.RewardCostType.Invalid, CommonDefine.RewardCostType.Gold, CommonDefine.RewardCostType.Chip,
+                CommonDefine.RewardCostType.Ticket, CommonDefine.RewardCostType.ConsumeItem, CommonDefine.RewardCostType.Invalid };
+            Credit(p, a, (long)costType[row.Num("Type")], (int)row.Num("ItemID"), row.Num("Amount"));
             SendActor(p, a);
             foreach (Player to in p.Lane.Players) { s2c.QuestionBoxAck(to.Host, ctx, a.PID, (int)row.Num("ID")); }
         }

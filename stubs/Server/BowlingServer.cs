@@ -147,25 +147,24 @@ namespace StandIn.Server
         #region Economy
         static bool Pay(Account a, long costType, long cost)
         {
-            // CommonDefine.CostType: 0 cash, 1 chip.
-            if (costType == 0) { if (a.Cash < cost) return false; a.Cash -= cost; }
+            if (costType == (long)CommonDefine.CostType.Cash) { if (a.Cash < cost) return false; a.Cash -= cost; }
             else { if (a.Chip < cost) return false; a.Chip -= cost; }
             return true;
         }
 
-        /// <summary>Credits a CommonDefine.RewardCostType reward (1 chip, 2 cash, 3 ticket, 4 item, 5 ball) and tells the client.</summary>
+        /// <summary>Credits a CommonDefine.RewardCostType reward and tells the client.</summary>
         void Credit(Player p, Account a, long costType, int itemId, long amount)
         {
             switch (costType)
             {
-                case 1: a.Chip += amount; break;
-                case 2: a.Cash += amount; break;
-                case 3: a.Ticket += (int)amount; break;
-                case 4:
+                case (long)CommonDefine.RewardCostType.Chip: a.Chip += amount; break;
+                case (long)CommonDefine.RewardCostType.Gold: a.Cash += amount; break;
+                case (long)CommonDefine.RewardCostType.Ticket: a.Ticket += (int)amount; break;
+                case (long)CommonDefine.RewardCostType.ConsumeItem:
                     a.Items[itemId] = a.Items.GetValueOrDefault(itemId) + (int)amount;
                     s2c.NotifyItemCount(p.Host, ctx, (CommonDefine.InGameItem)itemId, a.Items[itemId]);
                     break;
-                case 5: a.Balls.TryAdd(itemId, false); break;
+                case (long)CommonDefine.RewardCostType.Ball: a.Balls.TryAdd(itemId, false); break;
             }
         }
 
@@ -174,11 +173,11 @@ namespace StandIn.Server
         {
             switch (reward.Type)
             {
-                case RewardType.Chip: Credit(p, a, 1, 0, reward.Value); break;
-                case RewardType.Cash: Credit(p, a, 2, 0, reward.Value); break;
-                case RewardType.Ticket: Credit(p, a, 3, 0, reward.Value); break;
-                case RewardType.Item: Credit(p, a, 4, reward.Key, reward.Value); break;
-                case RewardType.Ball: Credit(p, a, 5, reward.Key, reward.Value); break;
+                case RewardType.Chip: Credit(p, a, (long)CommonDefine.RewardCostType.Chip, 0, reward.Value); break;
+                case RewardType.Cash: Credit(p, a, (long)CommonDefine.RewardCostType.Gold, 0, reward.Value); break;
+                case RewardType.Ticket: Credit(p, a, (long)CommonDefine.RewardCostType.Ticket, 0, reward.Value); break;
+                case RewardType.Item: Credit(p, a, (long)CommonDefine.RewardCostType.ConsumeItem, reward.Key, reward.Value); break;
+                case RewardType.Ball: Credit(p, a, (long)CommonDefine.RewardCostType.Ball, reward.Key, reward.Value); break;
             }
         }
 
@@ -212,7 +211,7 @@ namespace StandIn.Server
             c2s.NotifyADReward_CSItem = (r) => Do(r, (p, a) =>
             {
                 // The item video pays one size-up item.
-                Credit(p, a, 4, (int)CommonDefine.InGameItem.SizeUp, 1);
+                Credit(p, a, (long)CommonDefine.RewardCostType.ConsumeItem, (int)CommonDefine.InGameItem.SizeUp, 1);
                 s2c.NotifyPayReward(p.Host, ctx, CommonDefine.RewardType.Advertisement, CommonDefine.RewardCostType.ConsumeItem, (int)CommonDefine.InGameItem.SizeUp, 1);
             });
             c2s.NotifyFacebookInviteFriends = (r, ids) => Do(r, (p, a) =>

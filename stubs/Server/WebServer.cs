@@ -24,7 +24,7 @@ namespace StandIn.Server
         public DateTime Registered = DateTime.UtcNow;
         public Dictionary<int, bool> Balls = new Dictionary<int, bool> { { 1, true } };    // ball id: equipped
         public Dictionary<int, bool> Pins = new Dictionary<int, bool> { { 1, true } };
-        public Dictionary<int, int> Items = new Dictionary<int, int> { { 4, 2 }, { 5, 2 } };   // InGameItem: count
+        public Dictionary<int, int> Items = new Dictionary<int, int> { { (int)CommonDefine.InGameItem.SizeUp, 2 }, { (int)CommonDefine.InGameItem.NoGutter, 2 } };   // InGameItem: count
         public Dictionary<string, double> Stats = new Dictionary<string, double>();          // Login's statistics keys (a16...): value
         public Dictionary<int, int> Payments = new Dictionary<int, int>();                   // cash shop ID: times bought
         public DateTime NextCollect;                                                         // UTC time the free chips can be collected
@@ -38,13 +38,13 @@ namespace StandIn.Server
         /// <summary>Gifts waiting for the next login (GiftType, item id, value, message key); credited when delivered.</summary>
         public List<(int type, int item, long value, string message)> Gifts = new List<(int, int, long, string)>
         {
-            (1, 0, 1000, "GiftBox_Message_Welcome"), (6, 0, 0, "GiftBox_Message_Notice"),
+            ((int)CommonDefine.GiftType.Chip, 0, 1000, "GiftBox_Message_Welcome"), ((int)CommonDefine.GiftType.Message, 0, 0, "GiftBox_Message_Notice"),
         };
     }
 
     public class WebServer
     {
-        public const int NotEnoughMoney = 23;      // CommonDefine.ResultCode.NotEnoughItemJewelPoint
+        public const int NotEnoughMoney = (int)CommonDefine.ResultCode.NotEnoughItemJewelPoint;
         const int Failed = 1;
         static readonly string[] statKeys = { "a16", "a17", "a18", "a19", "a20", "a21", "a22", "a23", "a24", "a26", "a30", "a31", "a32", "a33", "a34", "a36", "a37", "a38", "a39" };
 
@@ -139,7 +139,8 @@ namespace StandIn.Server
             switch (api)
             {
                 case "VersionCheck": return VersionCheck(q);
-                case "CheckUserType": return Reply(0, "c02", string.IsNullOrEmpty(Str(q, "UID")) ? 1 : a != null ? 2 : 0);   // eUserType New, Existing, neither
+                case "CheckUserType": return Reply(0, "c02", string.IsNullOrEmpty(Str(q, "UID")) ? (int)BowlingKingWebCommon.eUserType.eUserType_New
+                    : a != null ? (int)BowlingKingWebCommon.eUserType.eUserType_Existing : 0);
                 case "Registration": return Reply(0, "UID", NewAccount().UID);
                 case "PromotionInfos":
                     return Reply(0, "CPM_PromotionInfo", new[] { new Dictionary<string, object> {
@@ -200,11 +201,11 @@ namespace StandIn.Server
             {
                 switch (g.type)
                 {
-                    case 1: a.Chip += g.value; break;
-                    case 2: a.Cash += g.value; break;
-                    case 3: a.Ticket += (int)g.value; break;
-                    case 4: a.Items[g.item] = a.Items.GetValueOrDefault(g.item) + (int)g.value; break;
-                    case 5: a.Balls.TryAdd(g.item, false); break;
+                    case (int)CommonDefine.GiftType.Chip: a.Chip += g.value; break;
+                    case (int)CommonDefine.GiftType.Gold: a.Cash += g.value; break;
+                    case (int)CommonDefine.GiftType.Ticket: a.Ticket += (int)g.value; break;
+                    case (int)CommonDefine.GiftType.ConsumeItem: a.Items[g.item] = a.Items.GetValueOrDefault(g.item) + (int)g.value; break;
+                    case (int)CommonDefine.GiftType.Ball: a.Balls.TryAdd(g.item, false); break;
                 }
             }
             var gifts = a.Gifts.Select(g => new Dictionary<string, object> { { "g01", g.type }, { "g02", g.item }, { "g03", g.value }, { "g04", g.message } }).ToList();
@@ -234,7 +235,7 @@ namespace StandIn.Server
 
         static bool Pay(Account a, long costType, long cost)
         {
-            if (costType == 0) { if (a.Cash < cost) return false; a.Cash -= cost; }   // CostType Cash, else Chip
+            if (costType == (long)CommonDefine.CostType.Cash) { if (a.Cash < cost) return false; a.Cash -= cost; }
             else { if (a.Chip < cost) return false; a.Chip -= cost; }
             return true;
         }
@@ -274,14 +275,14 @@ namespace StandIn.Server
             {
                 long amount = Num(item, "Amount");
                 int itemId = (int)Num(item, "ItemID");
-                switch (Num(item, "ItemType"))   // PackageItemType
+                switch (Num(item, "ItemType"))
                 {
-                    case 0: to.Cash += amount; break;
-                    case 1: to.Chip += amount; break;
-                    case 2: to.Ticket += (int)amount; break;
-                    case 3: to.Items[itemId] = to.Items.GetValueOrDefault(itemId) + (int)amount; break;
-                    case 4: to.Balls.TryAdd(itemId, false); break;
-                    case 5: to.Chip += Num(q, "p01"); break;   // RefillChip: the chips the client names
+                    case (long)CommonDefine.PackageItemType.Cash: to.Cash += amount; break;
+                    case (long)CommonDefine.PackageItemType.Chip: to.Chip += amount; break;
+                    case (long)CommonDefine.PackageItemType.Ticket: to.Ticket += (int)amount; break;
+                    case (long)CommonDefine.PackageItemType.InGameItem: to.Items[itemId] = to.Items.GetValueOrDefault(itemId) + (int)amount; break;
+                    case (long)CommonDefine.PackageItemType.Ball: to.Balls.TryAdd(itemId, false); break;
+                    case (long)CommonDefine.PackageItemType.RefillChip: to.Chip += Num(q, "p01"); break;   // the chips the client names
                 }
             }
             return Reply(0, "Result", true);
