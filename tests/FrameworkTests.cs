@@ -20,7 +20,7 @@ public class FrameworkTests
         for (int i = 0; i < n; i++) SceneStandIn.RunFrame();
     }
 
-    // The job: the start scene runs PhaseInitialize (Facebook init), CI, then Title, which shows PanelTitle.
+    // The start scene runs PhaseInitialize (Facebook init), CI, then Title, which shows PanelTitle.
     [Fact]
     public void StartScene_GoesThroughCIToTitle()
     {

@@ -65,7 +65,7 @@ public class WebTests : IDisposable
         return seen;
     }
 
-    // Job 1: an existing user's title: the tables are patched, login, game server, then the main menu.
+    // An existing user's title: the tables are patched, login, game server, then the main menu.
     [Fact]
     public void Title_ExistingUser_PatchesAndReachesMainMenu()
     {
@@ -78,7 +78,7 @@ public class WebTests : IDisposable
         Assert.Equal(3000, AccountManager.Instance.LoginChip);
     }
 
-    // Job 3: a new user registers, sees the notices (the forced one again on a second start the same day)
+    // A new user registers, sees the notices (the forced one again on a second start the same day)
     // and the gifts the server credited, then the welcome gift and the beginner match.
     [Fact]
     public void Title_NewUser_NoticesGiftBoxThenBeginnerMatch()
@@ -98,7 +98,7 @@ public class WebTests : IDisposable
         Assert.Contains("2.png", seen);
     }
 
-    // Job 2: unlock-buy a ball below its level for cash, equip it; a pin the server finds unaffordable
+    // Unlock-buy a ball below its level for cash, equip it; a pin the server finds unaffordable
     // (error 23) opens the cash shop and changes nothing.
     [Fact]
     public void BallAndPinShop_BuyEquipAndNotEnough()
