@@ -247,7 +247,7 @@ public class GameNetTests : IDisposable
         return bot;
     }
 
-    static bool[] Standing(int count) { return Enumerable.Range(0, 10).Select(i => i < count).ToArray(); }
+    static bool[] Standing(int count) { return Enumerable.Range(0, BowlingDefine.defaultPinCount).Select(i => i < count).ToArray(); }
 
     // Turns: a strike ends the frame, a second ball stays with the bowler; the stage's 3 frames end the
     // game, the higher score takes the pot less the rental fee; two strikes clear mission 1 (500 chips);

@@ -296,7 +296,7 @@ namespace StandIn.Server
             if (isNewFrame)
             {
                 seat.Frames.Add(new List<Ball>());
-                seat.Pins = Enumerable.Repeat(true, 10).ToArray();
+                seat.Pins = Enumerable.Repeat(true, BowlingDefine.defaultPinCount).ToArray();
             }
             if (seat.Auto)
             {
@@ -327,8 +327,8 @@ namespace StandIn.Server
         static bool IsFrameOver(Lane lane, Seat seat)
         {
             List<Ball> f = seat.Frames[seat.Frames.Count - 1];
-            if (!IsLastFrame(lane, seat)) { return f.Count == 2 || (f.Count == 1 && f[0].Clear); }
-            return f.Count == 3 || (f.Count == 2 && !f[0].Clear && !f[1].Clear);
+            if (!IsLastFrame(lane, seat)) { return f.Count == BowlingDefine.throwCount || (f.Count == 1 && f[0].Clear); }
+            return f.Count == BowlingDefine.maxRoundThrowCount || (f.Count == BowlingDefine.throwCount && !f[0].Clear && !f[1].Clear);
         }
 
         /// <summary>Ten-pin scoring: a strike adds the next two balls, a spare the next one; the last frame is its balls.</summary>

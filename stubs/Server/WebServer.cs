@@ -85,7 +85,7 @@ namespace StandIn.Server
             this.gamePort = gamePort;
             ResourceVersion = BitConverter.ToInt32(SHA256.HashData(Encoding.UTF8.GetBytes(Url + string.Concat(Directory.GetFiles(GameTables.Folder, "*.xml")
                 .OrderBy(f => f).Select(f => f + File.ReadAllText(f))))), 0) & int.MaxValue | 1;
-            Notices = new List<(string, bool, int)> { (Url + "notice/1.png", false, 8), (Url + "notice/2.png", true, 13) };
+            Notices = new List<(string, bool, int)> { (Url + "notice/1.png", false, (int)CommonDefine.NoticeMove.Shop_Special), (Url + "notice/2.png", true, (int)CommonDefine.NoticeMove.Shop_Ball) };
             listener.Prefixes.Add(Url);
             listener.Start();
             Task.Run(Listen);
@@ -188,8 +188,8 @@ namespace StandIn.Server
 
         Account NewAccount()
         {
-            while (Accounts.ContainsKey((++lastPID).ToString("D9"))) { }
-            Account a = new Account { PID = lastPID, UID = lastPID.ToString("D9") };   // CommonDefine.PIDToUID
+            while (Accounts.ContainsKey(CommonDefine.PIDToUID(++lastPID))) { }
+            Account a = new Account { PID = lastPID, UID = CommonDefine.PIDToUID(lastPID) };
             Accounts[a.UID] = a;
             return a;
         }
