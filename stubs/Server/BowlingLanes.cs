@@ -162,7 +162,7 @@ namespace StandIn.Server
                 List<Dictionary<string, string>> fees = GameTables.Rows("_RefSingleStageEntryFee").Where(r => r.Num("StageID") == stageId).ToList();
                 long plays = Math.Clamp(p.StagePlays.GetValueOrDefault(stageId) + 1, fees.Min(r => r.Num("PlayCnt")), fees.Max(r => r.Num("PlayCnt")));
                 Dictionary<string, string> fee = fees.First(r => r.Num("PlayCnt") == plays);
-                if (!p.FreeEntry && !Pay(a, fee.ContainsKey("CostType") ? fee.Num("CostType") : (long)CommonDefine.CostType.Chip, fee.Num("EntryFee")))
+                if (!p.FreeEntry && !a.Pay(fee.ContainsKey("CostType") ? fee.Num("CostType") : (long)CommonDefine.CostType.Chip, fee.Num("EntryFee")))
                 {
                     s2c.JoinLaneAck(p.Host, ctx, false, WebServer.NotEnoughMoney);
                     return;
@@ -523,7 +523,7 @@ namespace StandIn.Server
             int owned = a.Items.GetValueOrDefault(id);
             Dictionary<string, string> shop = GameTables.Row("_RefInGameShop", "ItemID", id);
             bool ok = lane != null && lane.State == BKNetwork.LaneState.Game
-                && (isPurchase ? shop != null && Pay(a, shop.Num("CostType"), shop.Num("Cost")) : owned > 0);
+                && (isPurchase ? shop != null && a.Pay(shop.Num("CostType"), shop.Num("Cost")) : owned > 0);
             if (ok && !isPurchase) { a.Items[id] = --owned; }
             if (isPurchase) { SendActor(p, a); }
             foreach (Player to in ok ? lane.Players : new[] { p }) { s2c.UseItemAck(to.Host, ctx, a.PID, ok, id, owned); }
@@ -539,7 +539,7 @@ namespace StandIn.Server
             Seat seat = lane == null || lane.State != BKNetwork.LaneState.Game || lane.IsOver ? null : lane.Seats.First(s => s.Player == p);
             int kept = seat == null ? -1 : seat.Frames.FindLastIndex(f => f.Count > 0);
             bool ok = kept >= 0 && seat.Rewinds < GameTables.Config("RewindMaxCount") && seat.Frames.Count >= GameTables.Config("RewindPossibleFrame")
-                && Pay(a, GameTables.Config("RollbackFrameCostType"), GameTables.Config("RollbackFrameCostAmount"));
+                && a.Pay(GameTables.Config("RollbackFrameCostType"), GameTables.Config("RollbackFrameCostAmount"));
             if (ok)
             {
                 seat.Rewinds++;

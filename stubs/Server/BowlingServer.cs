@@ -145,13 +145,6 @@ namespace StandIn.Server
         #endregion
 
         #region Economy
-        static bool Pay(Account a, long costType, long cost)
-        {
-            if (costType == (long)CommonDefine.CostType.Cash) { if (a.Cash < cost) return false; a.Cash -= cost; }
-            else { if (a.Chip < cost) return false; a.Chip -= cost; }
-            return true;
-        }
-
         /// <summary>Credits a CommonDefine.RewardCostType reward and tells the client.</summary>
         void Credit(Player p, Account a, long costType, int itemId, long amount)
         {
@@ -273,7 +266,7 @@ namespace StandIn.Server
         /// <summary>A spin costs Roulette_SubtractingTheCount cash and pays one row of _RefRouletteRewardInfo.</summary>
         void PlayRoulette(Player p, Account a)
         {
-            if (!Pay(a, 0, GameTables.Config("Roulette_SubtractingTheCount")))
+            if (!a.Pay((long)CommonDefine.CostType.Cash, GameTables.Config("Roulette_SubtractingTheCount")))
             {
                 s2c.RouletteStartAck(p.Host, ctx, 0, new CReward());
                 return;
@@ -295,7 +288,7 @@ namespace StandIn.Server
             }
             else
             {
-                if (!Pay(a, GameTables.Config("Collecting_CoolTimeReset_CostType"), GameTables.Config("Collecting_CoolTimeReset_Cost"))) { return; }
+                if (!a.Pay(GameTables.Config("Collecting_CoolTimeReset_CostType"), GameTables.Config("Collecting_CoolTimeReset_Cost"))) { return; }
                 a.Chip += GameTables.Config("Collecting_CoolTimeReset_Reward");
             }
             long coolTime = GameTables.Config("Collecting_CoolTime");
@@ -309,7 +302,7 @@ namespace StandIn.Server
         {
             Dictionary<string, string> row = isBall ? GameTables.Row("_RefBallShop", "RefBallID", id) : GameTables.Row("_RefPinShop", "RefPinID", id);
             string cost = isBall && row != null && a.Level < row.Num("BuyLevel") ? "Unlock" : "Buy";
-            bool ok = row != null && Pay(a, row.Num(cost + "CostType"), row.Num(cost + "Cost"));
+            bool ok = row != null && a.Pay(row.Num(cost + "CostType"), row.Num(cost + "Cost"));
             if (ok) { (isBall ? a.Balls : a.Pins).TryAdd(id, false); }
             SendActor(p, a);
             if (isBall) { s2c.BuyInGameEquipBallAck(p.Host, ctx, ok, id); }

@@ -40,6 +40,14 @@ namespace StandIn.Server
         {
             ((int)CommonDefine.GiftType.Chip, 0, 1000, "GiftBox_Message_Welcome"), ((int)CommonDefine.GiftType.Message, 0, 0, "GiftBox_Message_Notice"),
         };
+
+        /// <summary>Takes the cost in cash (CostType.Cash) or else in chips; false, taking nothing, when the account lacks it.</summary>
+        public bool Pay(long costType, long cost)
+        {
+            if (costType == (long)CommonDefine.CostType.Cash) { if (Cash < cost) return false; Cash -= cost; }
+            else { if (Chip < cost) return false; Chip -= cost; }
+            return true;
+        }
     }
 
     public class WebServer
@@ -160,7 +168,7 @@ namespace StandIn.Server
                     Dictionary<string, string> row = GameTables.Rows(isBall ? "_RefBallShop" : "_RefPinShop").FirstOrDefault(r => r["CodeName"] == Str(q, "CodeName"));
                     if (a == null || row == null) return Reply(Failed);
                     string cost = Bool(q, "IsUnlock") ? "Unlock" : "Buy";
-                    if (!Pay(a, Num(row, cost + "CostType"), Num(row, cost + "Cost"))) return Reply(NotEnoughMoney);
+                    if (!a.Pay(Num(row, cost + "CostType"), Num(row, cost + "Cost"))) return Reply(NotEnoughMoney);
                     (isBall ? a.Balls : a.Pins).TryAdd((int)Num(row, isBall ? "RefBallID" : "RefPinID"), false);
                     return Reply(0, "a12", a.Cash, "a13", a.Chip);
                 case "EquipBall": return a == null ? Reply(Failed) : Equip(a.Balls, (int)Num(q, "BallID"));
@@ -233,12 +241,6 @@ namespace StandIn.Server
             return reply;
         }
 
-        static bool Pay(Account a, long costType, long cost)
-        {
-            if (costType == (long)CommonDefine.CostType.Cash) { if (a.Cash < cost) return false; a.Cash -= cost; }
-            else { if (a.Chip < cost) return false; a.Chip -= cost; }
-            return true;
-        }
 
         static Dictionary<string, object> Equip(Dictionary<int, bool> inventory, int id)
         {
