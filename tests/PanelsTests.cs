@@ -290,6 +290,30 @@ public class PanelsTests : SceneTest, IClassFixture<PanelsTests.Game>
         Assert.All(shown, name => Assert.Contains(name, SlotMachineInfoManager.spriteName.Take(5)));
     }
 
+    // The slot machine's auto spin likewise: the next visit shows the ready panel, the tickets of one
+    // spin are paid.
+    [Fact]
+    public void SlotMachine_AutoSpinLeftMidwayDoesNotResumeOnReturn()
+    {
+        Load<PopupUI>();
+        Load<ShopUI>();
+        Load<AchievementUI>();
+        PhaseMinigame phase = Load<PhaseMinigame>();
+        lock (game.Host.Web.Accounts) { game.Me.CanPlayFreeSlot = false; game.Me.Ticket = 20; }
+        AccountManager.Instance.PlaySlotMachine();
+        AccountManager.Instance.SetTicket(20);
+        phase.EnterPhase();
+        int needTicketCount = SlotMachineInfoManager.Instance.GetTicketCount(phase.panelSlotMachine.SpinOptionTicketType);
+        Click(phase.panelSlotMachine.panelSlotMachineSpinOption.btnAutoSpin);
+        phase.LeavePhase();
+        phase.EnterPhase();
+
+        int frames = 0;
+        Pump(() => ++frames > 300);
+        lock (game.Host.Web.Accounts) { Assert.Equal(20 - needTicketCount, game.Me.Ticket); }
+        phase.LeavePhase();
+    }
+
     // An auto spin left after its first spin does not go on by itself on the next visit: only that
     // spin is paid.
     [Fact]

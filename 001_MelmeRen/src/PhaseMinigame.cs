@@ -47,11 +47,11 @@ public class PhaseMinigame : PhaseBase
 		UIPopupPanelManager.Play(panelSlotMachine, panelMyInfo, panelBtnBack);
 		panelBtnBack.AddBackBtnClickDelegate(BackBtnClick);
 		
-		PlayReady();
-		
-		// Reset after PlayReady, so entering always shows the ready panel rather than resuming an
+		// Reset before PlayReady, so entering always shows the ready panel rather than resuming an
 		// earlier chain.
 		m_remainAutoSlotCount = 0;
+
+		PlayReady();
 
 		// Plain assignment replaces any previous handler for the slot reply.
 		BKNetwork.Instance.PlaySlotMachineAck = PlaySlotMachineAck;
