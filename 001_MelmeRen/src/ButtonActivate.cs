@@ -1,18 +1,18 @@
 using UnityEngine;
 
 /// <summary>
-/// Activate hides the object and Deactivate shows it. IsActivate reports activeSelf.
+/// Activate shows the object and Deactivate hides it. IsActivate reports activeSelf.
 /// </summary>
 public class ButtonActivate : MonoBehaviourObject 
 {
 	public void Activate()
 	{
-		SetActive(false);
+		SetActive(true);
 	}
 	
 	public void Deactivate()
 	{
-		SetActive(true);
+		SetActive(false);
 	}
 
 	public bool IsActivate
