@@ -290,8 +290,8 @@ public class PanelsTests : SceneTest, IClassFixture<PanelsTests.Game>
         Assert.All(shown, name => Assert.Contains(name, SlotMachineInfoManager.spriteName.Take(5)));
     }
 
-    // The slot machine's auto spin likewise: the next visit shows the ready panel, the tickets of one
-    // spin are paid.
+    // An auto spin of the slot machine left after its first spin: the next visit shows the ready
+    // panel, and only that spin's tickets are paid (the roulette's case follows).
     [Fact]
     public void SlotMachine_AutoSpinLeftMidwayDoesNotResumeOnReturn()
     {
